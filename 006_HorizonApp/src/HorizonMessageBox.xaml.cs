@@ -1,0 +1,40 @@
+using Horizon.App.Models;
+using Horizon.App.Services;
+using LogHandler;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Horizon.App
+{
+    /// <summary>
+    /// Interaction logic for HorizonMessageBox.xaml
+    /// </summary>
+    public partial class HorizonMessageBox : Window
+    {
+        public bool confirmed = false;
+        public bool hasOwner = true;
+
+        /// <summary>
+        /// Shows a single message with an OK button. The window never sets confirmed itself.
+        /// </summary>
+        public HorizonMessageBox(string message, int errorCode, bool hasOwner = true, bool showWarningIcon = true)
+        {
+            this.InitializeComponent();
+            MessageTextBlock.Text = message;
+            this.hasOwner = hasOwner;
+
+            // Without an owner, CenterOwner in the XAML has nothing to centre on. The window
+            // therefore centres itself on screen once it is loaded.
+            if (!hasOwner)
+                Loaded += (s, a) => { this.CenterWindowOnScreen(); };
+            // Collapsed rather than Hidden, so the icon's 32-pixel column and margin take no
+            // space.
+            WarningImage.Visibility = showWarningIcon ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        private void CloseButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+    }
+}
