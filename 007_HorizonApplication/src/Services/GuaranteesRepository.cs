@@ -126,7 +126,7 @@ namespace HorizonApplication.Services
                 var serialModel = new SerialModel(serial);
                 var infoResultStr = await WebRequestMethods.PostRequest("Horizon/GetSerialEntranceInfo",
                                             JsonConvert.SerializeObject(serialModel),
-                                            baseUrl: @"http://192.168.1.3:8009");
+                                            baseUrl: Environment.GetEnvironmentVariable("HORIZON_ENTRANCE_URL") ?? @"http://192.168.1.3:8009");
 
                 // On a -1 from PostRequest, ObjectToType deserializes "-1" into this class and
                 // fails, yielding the -3 result below.
