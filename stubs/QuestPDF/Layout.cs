@@ -63,9 +63,8 @@ internal static partial class TextLayout
         var line = new TextLine();
         lines.Add(line);
 
-        void Add(string text, XFont font, string color, float size)
+        void Add(string text, float textWidth, XFont font, string color, float size)
         {
-            var textWidth = (float)canvas.Graphics.MeasureString(text, font).Width;
             line.FontSize = Math.Max(line.FontSize, size);
             if (line.Runs.Count > 0 && line.Runs[^1] is var last && last.Font == font && last.Color == color)
                 line.Runs[^1] = last with { Text = last.Text + text, Width = last.Width + textWidth };
@@ -99,7 +98,7 @@ internal static partial class TextLayout
                 else if (string.IsNullOrWhiteSpace(value))
                 {
                     if (fits || line.Runs.Count == 0)
-                        Add(value, font, span.Color, span.Size);
+                        Add(value, tokenWidth, font, span.Color, span.Size);
                     else
                         NewLine(span.Size);
                 }
@@ -108,14 +107,14 @@ internal static partial class TextLayout
                     if (!fits && line.Runs.Count > 0)
                         NewLine(span.Size);
                     if (tokenWidth <= width)
-                        Add(value, font, span.Color, span.Size);
+                        Add(value, tokenWidth, font, span.Color, span.Size);
                     else
                         foreach (var character in value)
                         {
                             var characterWidth = (float)canvas.Graphics.MeasureString(character.ToString(), font).Width;
                             if (line.Width + characterWidth > width && line.Runs.Count > 0)
                                 NewLine(span.Size);
-                            Add(character.ToString(), font, span.Color, span.Size);
+                            Add(character.ToString(), characterWidth, font, span.Color, span.Size);
                         }
                 }
             }
