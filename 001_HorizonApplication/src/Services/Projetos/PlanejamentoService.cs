@@ -58,6 +58,11 @@ public class PlanejamentoService
         // Validar runs before the repository call, so anything it throws stops the save.
         entidade.Validar();
         await _repository.SalvarAsync(entidade);
+
+        // A new plan gets its project's tasks here, under the id the save gave it: the caller's
+        // own copy keeps Id 0, so its SincronizarEAPAsync call after saving finds no plan.
+        if (comando.Id == 0)
+            await _repository.SincronizarEAPAsync(entidade.Id);
     }
 
     /// <summary>
