@@ -158,7 +158,7 @@ public class ConciliacaoRepository : IConciliacaoRepository
         // "BXP-{Id}" when the title is not loaded.
         itens.AddRange(baixasPagar.Select(b => new ItemExtratoConciliacao
         {
-            OrigemTipo = OrigemLancamento.ContasPagar,
+            OrigemTipo = OrigemLancamento.BaixaTituloPagar,
             OrigemId = b.Id,
             Numero = b.Parcela?.TituloPagar?.Codigo ?? $"BXP-{b.Id}",
             Data = b.DataBaixa,
@@ -189,7 +189,7 @@ public class ConciliacaoRepository : IConciliacaoRepository
         // Receipts always add the net settled amount. Numero falls back to "BXR-{Id}".
         itens.AddRange(baixasReceber.Select(b => new ItemExtratoConciliacao
         {
-            OrigemTipo = OrigemLancamento.ContasReceber,
+            OrigemTipo = OrigemLancamento.BaixaTituloReceber,
             OrigemId = b.Id,
             Numero = b.Parcela?.TituloReceber?.Codigo ?? $"BXR-{b.Id}",
             Data = b.DataBaixa,
@@ -234,7 +234,7 @@ public class ConciliacaoRepository : IConciliacaoRepository
 
             itens.Add(new ItemExtratoConciliacao
             {
-                OrigemTipo = OrigemLancamento.Transferencia,
+                OrigemTipo = OrigemLancamento.TransferenciaConta,
                 OrigemId = t.Id,
                 Numero = $"TRF-{t.Id}",
                 Data = t.DataTransferencia,
@@ -313,7 +313,7 @@ public class ConciliacaoRepository : IConciliacaoRepository
             dto.Planos = planos.Select(p => new RateioItemDto { Descricao = p.PlanoFinanceiro?.CodigoDescricao ?? "", Percentual = p.Percentual, Valor = p.Valor }).ToList();
             dto.CentrosCusto = centros.Select(c => new RateioItemDto { Descricao = c.CentroCusto?.Nome ?? "", Percentual = c.Percentual, Valor = c.Valor }).ToList();
         }
-        else if (origem == OrigemLancamento.ContasPagar)
+        else if (origem == OrigemLancamento.BaixaTituloPagar)
         {
             var baixa = await context.BaixasTitulosPagar.Include(b => b.Parcela).FirstOrDefaultAsync(b => b.Id == origemId);
             if (baixa != null)
@@ -327,7 +327,7 @@ public class ConciliacaoRepository : IConciliacaoRepository
                 dto.CentrosCusto = centros.Select(c => new RateioItemDto { Descricao = c.CentroCusto?.Nome ?? "", Percentual = c.Percentual, Valor = c.Valor }).ToList();
             }
         }
-        else if (origem == OrigemLancamento.ContasReceber)
+        else if (origem == OrigemLancamento.BaixaTituloReceber)
         {
             var baixa = await context.BaixasTitulosReceber.Include(b => b.Parcela).FirstOrDefaultAsync(b => b.Id == origemId);
             if (baixa != null)
@@ -339,7 +339,7 @@ public class ConciliacaoRepository : IConciliacaoRepository
                 dto.CentrosCusto = centros.Select(c => new RateioItemDto { Descricao = c.CentroCusto?.Nome ?? "", Percentual = c.Percentual, Valor = c.Valor }).ToList();
             }
         }
-        else if (origem == OrigemLancamento.Transferencia)
+        else if (origem == OrigemLancamento.TransferenciaConta)
         {
             var trf = await context.TransferenciasContas
                 .Include(t => t.PlanoFinanceiroOrigem)

@@ -138,7 +138,7 @@ public class BaixaTituloPagarRepository(IDbContextFactory<AppDbContext> dbContex
             // Refunds need the titularidade's "ABT-" account and cancellations need its "CNC-"
             // account. All groups are checked before any balance is touched, so one missing
             // account aborts the whole batch.
-            var prefixo = tipoBaixa == TipoBaixaPagar.Devolucao ? "ABT-" : "CNC-";
+            var prefixo = tipoBaixa == TipoBaixaPagar.Adiantamento ? "ABT-" : "CNC-";
 
             foreach (var grupo in parcelas.GroupBy(p => p.TituloPagar.TitularidadeId))
             {
@@ -202,7 +202,7 @@ public class BaixaTituloPagarRepository(IDbContextFactory<AppDbContext> dbContex
                     context.Update(contaBanco);
                 }
             }
-            else if (tipoBaixa == TipoBaixaPagar.Devolucao)
+            else if (tipoBaixa == TipoBaixaPagar.Adiantamento)
             {
                 // Débito na conta escolhida. Crédito na ABT e registro do credor adiantado.
                 if (contaCaixa != null)
@@ -314,7 +314,7 @@ public class BaixaTituloPagarRepository(IDbContextFactory<AppDbContext> dbContex
                 "Não é possível excluir esta baixa porque ela já possui uma conciliação bancária/caixa registrada. Desfaça a conciliação primeiro.");
 
         if (baixa.TipoBaixa == TipoBaixaPagar.Pagamento.ToString() ||
-            baixa.TipoBaixa == TipoBaixaPagar.Devolucao.ToString())
+            baixa.TipoBaixa == TipoBaixaPagar.Adiantamento.ToString())
         {
             if (baixa.ContaCaixa != null)
             {
@@ -327,7 +327,7 @@ public class BaixaTituloPagarRepository(IDbContextFactory<AppDbContext> dbContex
                 context.Update(baixa.ContaBanco);
             }
 
-            if (baixa.TipoBaixa == TipoBaixaPagar.Devolucao.ToString())
+            if (baixa.TipoBaixa == TipoBaixaPagar.Adiantamento.ToString())
             {
                 var contaAbt = await context.ContasCaixas.FirstOrDefaultAsync(c =>
                     c.TitularidadeId == baixa.Parcela.TituloPagar.TitularidadeId &&

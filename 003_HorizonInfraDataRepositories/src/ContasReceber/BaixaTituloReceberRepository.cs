@@ -115,17 +115,17 @@ namespace Horizon.Infra.Data.Repositories.ContasReceber
                 throw new InvalidOperationException("A conta caixa selecionada não foi encontrada.");
             if (contaBancoId is { } bcId && bcId > 0 && contaBanco is null)
                 throw new InvalidOperationException("A conta bancária selecionada não foi encontrada.");
-            // NotaFornecedor needs no cash or bank account, because its baixa is repointed to the
+            // Cancelamento needs no cash or bank account, because its baixa is repointed to the
             // holder's CNC- account below.
-            if (tipoBaixa != TipoBaixaReceber.NotaFornecedor && contaCaixa is null && contaBanco is null)
+            if (tipoBaixa != TipoBaixaReceber.Cancelamento && contaCaixa is null && contaBanco is null)
                 throw new InvalidOperationException("Selecione a conta caixa ou a conta bancária da baixa.");
 
             // Para Abatimento/Encontro: valida se as contas específicas ABT/CNC existem
-            if (tipoBaixa != TipoBaixaReceber.RecebimentoRegular)
+            if (tipoBaixa != TipoBaixaReceber.Recebimento)
             {
-                // Any type other than Abatimento checks the CNC- prefix. Every holder is checked
+                // Any type other than Adiantamento checks the CNC- prefix. Every holder is checked
                 // before any change, so a missing account rejects the whole batch.
-                var prefixo = tipoBaixa == TipoBaixaReceber.Abatimento ? "ABT-" : "CNC-";
+                var prefixo = tipoBaixa == TipoBaixaReceber.Adiantamento ? "ABT-" : "CNC-";
                 foreach (var grupo in parcelas.GroupBy(p => p.TituloReceber.TitularidadeId))
                 {
                     var temConta = await context.ContasCaixas.AnyAsync(c =>
@@ -175,7 +175,7 @@ namespace Horizon.Infra.Data.Repositories.ContasReceber
                 context.Update(parcela);
 
                 // Lógica financeira específica por tipo de baixa
-                if (tipoBaixa == TipoBaixaReceber.RecebimentoRegular)
+                if (tipoBaixa == TipoBaixaReceber.Recebimento)
                 {
                     // Movimenta saldo da conta
                     if (contaCaixa != null)
@@ -192,7 +192,7 @@ namespace Horizon.Infra.Data.Repositories.ContasReceber
                         context.Update(contaBanco);
                     }
                 }
-                else if (tipoBaixa == TipoBaixaReceber.Abatimento)
+                else if (tipoBaixa == TipoBaixaReceber.Adiantamento)
                 {
                     if (contaCaixa != null)
                     {
@@ -228,7 +228,7 @@ namespace Horizon.Infra.Data.Repositories.ContasReceber
                     };
                     context.ClientesAdiantados.Add(adiantamento);
                 }
-                else if (tipoBaixa == TipoBaixaReceber.NotaFornecedor)
+                else if (tipoBaixa == TipoBaixaReceber.Cancelamento)
                 {
                     // Movimenta conta CNC (caixa de encontro de conta)
                     var contaCnc = await context.ContasCaixas.FirstOrDefaultAsync(c =>
@@ -297,8 +297,8 @@ namespace Horizon.Infra.Data.Repositories.ContasReceber
                 throw new InvalidOperationException("Não é possível excluir esta baixa porque ela já possui uma conciliação bancária/caixa registrada. Desfaça a conciliação primeiro.");
 
             // Reverte saldo da conta original
-            if (baixa.TipoBaixa == TipoBaixaReceber.RecebimentoRegular.ToString() ||
-                baixa.TipoBaixa == TipoBaixaReceber.Abatimento.ToString())
+            if (baixa.TipoBaixa == TipoBaixaReceber.Recebimento.ToString() ||
+                baixa.TipoBaixa == TipoBaixaReceber.Adiantamento.ToString())
             {
                 // Same order as on settlement: cash first, otherwise bank.
                 if (baixa.ContaCaixa != null)
@@ -314,7 +314,7 @@ namespace Horizon.Infra.Data.Repositories.ContasReceber
             }
 
             // Reverte lógica financeira de abatimento (devolve saldo da conta ABT e remove adiantamento)
-            if (baixa.TipoBaixa == TipoBaixaReceber.Abatimento.ToString())
+            if (baixa.TipoBaixa == TipoBaixaReceber.Adiantamento.ToString())
             {
                 var contaAbt = await context.ContasCaixas.FirstOrDefaultAsync(c =>
                     c.TitularidadeId == baixa.Parcela.TituloReceber.TitularidadeId &&
@@ -340,7 +340,7 @@ namespace Horizon.Infra.Data.Repositories.ContasReceber
                 }
             }
             // Reverte lógica financeira de Nota Fornecedor/Encontro (devolve saldo da conta CNC)
-            else if (baixa.TipoBaixa == TipoBaixaReceber.NotaFornecedor.ToString())
+            else if (baixa.TipoBaixa == TipoBaixaReceber.Cancelamento.ToString())
             {
                 var contaCnc = await context.ContasCaixas.FirstOrDefaultAsync(c =>
                     c.TitularidadeId == baixa.Parcela.TituloReceber.TitularidadeId &&

@@ -122,7 +122,7 @@ public class ClienteAdiantadoRepository : IClienteAdiantadoRepository
         var baixa = new BaixaTituloReceber
         {
             Parcela = parcela,
-            TipoBaixa = TipoBaixaPagar.Credito_Abatimento.ToString(),
+            TipoBaixa = TipoBaixaPagar.Abatimento.ToString(),
             DataBaixa = tituloAbatimento.DataEmissao ?? DateTime.Today,
             ValorBruto = tituloAbatimento.ValorBruto,
             ValorLiquido = tituloAbatimento.ValorLiquido,

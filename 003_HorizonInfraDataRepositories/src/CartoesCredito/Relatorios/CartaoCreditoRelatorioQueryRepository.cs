@@ -1,6 +1,6 @@
 using Horizon.Application.Interfaces.Repositories.CartoesCredito.Relatorios;
 using Horizon.Domain.Entities.CartoesCredito;
-using Horizon.Infra.Data.Context;
+using Horizon.Infra.Data;
 using Microsoft.EntityFrameworkCore;
 
 namespace Horizon.Infra.Data.Repositories.CartoesCredito.Relatorios

@@ -2,9 +2,9 @@ using Horizon.Application.DTOs.ContasReceber;
 using Horizon.Application.Interfaces.Repositories.ContasReceber;
 using Horizon.Application.Interfaces.Repositories.ContasReceber.Relatorios;
 using Horizon.Domain.Entities.ContasReceber;
-using Horizon.Domain.Enums;
+using Horizon.Domain.Enuns;
 using Microsoft.EntityFrameworkCore;
-using Horizon.Infra.Data.Context;
+using Horizon.Infra.Data;
 namespace Horizon.Infra.Data.Repositories.ContasReceber.Relatorios
 {
     public class AcrescimosDescontosReceberRelatorioQueryRepository : IAcrescimosDescontosReceberRelatorioQueryRepository

@@ -19,7 +19,7 @@ public static class DbSeeder
     // -------------------------
     // CREDORES
     // -------------------------
-    public static void PopularDadosIniciaisCredores(AppDbContext db)
+    public static void PopularDadosIniciaisCredores(this AppDbContext db)
     {
         // The default supplier is matched by CpfCnpj, not by Codigo. If any stored supplier
         // already has this CpfCnpj, the default is not added, even when that supplier's Codigo
@@ -77,7 +77,7 @@ public static class DbSeeder
     // -------------------------
     // CLIENTES
     // -------------------------
-    public static void PopularDadosIniciaisCliente(AppDbContext db)
+    public static void PopularDadosIniciaisCliente(this AppDbContext db)
     {
         // Same pattern as the suppliers. The default client is matched only by CpfCnpj, so a
         // stored client with that CpfCnpj blocks it whatever its Codigo is.
@@ -130,7 +130,7 @@ public static class DbSeeder
     // -------------------------
     // PLANOS FINANCEIROS
     // -------------------------
-    public static void PopularDadosIniciaisPlanosFinanceiros(AppDbContext db)
+    public static void PopularDadosIniciaisPlanosFinanceiros(this AppDbContext db)
     {
         // This is all-or-nothing, unlike the other methods. If even one row exists, the whole
         // chart is skipped. Accounts added to this list later will never reach a database that was
@@ -389,7 +389,7 @@ public static class DbSeeder
     // -------------------------
     // TITULARES
     // -------------------------
-    public static void PopularDadosIniciaisTitulares(AppDbContext db)
+    public static void PopularDadosIniciaisTitulares(this AppDbContext db)
     {
         // The default holder is matched by CpfCnpj. PopularDadosIniciaisContaCaixa later looks the
         // holder up by Codigo "0001". If a holder with this CpfCnpj already exists under another
@@ -432,7 +432,7 @@ public static class DbSeeder
     // -------------------------
     // DOCUMENTOS
     // -------------------------
-    public static void PopularDadosIniciaisDocumentos(AppDbContext db)
+    public static void PopularDadosIniciaisDocumentos(this AppDbContext db)
     {
         // Document types are matched by Codigo, so a stored type with the same Codigo keeps its
         // own Nome and Ativo. Changing a Nome here does not update an existing row.
@@ -548,7 +548,7 @@ public static class DbSeeder
     // -------------------------
     // CONTA-CAIXA
     // -------------------------
-    public static void PopularDadosIniciaisContaCaixa(AppDbContext db)
+    public static void PopularDadosIniciaisContaCaixa(this AppDbContext db)
     {
         // Busca titular padrão pelo código
         var titular = db.Titularidades
@@ -610,7 +610,7 @@ public static class DbSeeder
     // -------------------------
     // CENTRO DE CUSTO
     // -------------------------
-    public static void PopularDadosIniciaisCentroCusto(AppDbContext db)
+    public static void PopularDadosIniciaisCentroCusto(this AppDbContext db)
     {
         // The default cost centre is matched by Codigo "0001". Its Nome is not checked, so an
         // existing centre with that Codigo is kept as it is.
@@ -649,7 +649,7 @@ public static class DbSeeder
     // -------------------------
     // BANCOS
     // -------------------------
-    public static void PopularDadosIniciaisBancos(AppDbContext db)
+    public static void PopularDadosIniciaisBancos(this AppDbContext db)
     {
         // Bank codes are three-character strings and keep their leading zeros. The comparison is
         // an exact string match, so a stored "1" would not block "001". List order does not
@@ -696,7 +696,7 @@ public static class DbSeeder
     // -------------------------
     // UNIDADES DE MEDIDA
     // -------------------------
-    public static void PopularDadosIniciaisUnidadeMedida(AppDbContext db)
+    public static void PopularDadosIniciaisUnidadeMedida(this AppDbContext db)
     {
         // Units are matched by their short Codigo. These are lower-case symbols, and an exact,
         // case-sensitive comparison under SQLite's default means "KG" and "kg" would count as
