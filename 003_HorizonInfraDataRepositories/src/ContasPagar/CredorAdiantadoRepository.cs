@@ -125,11 +125,11 @@ public class CredorAdiantadoRepository : ICredorAdiantadoRepository
 
         context.TitulosPagar.Add(tituloGerado);
 
-        // 4. Cria a BAIXA com Tipo = Adiantamento e afeta a conta virtual que nós criamos
+        // 4. Cria a BAIXA com Tipo = Abatimento e afeta a conta virtual que nós criamos
         var baixa = new BaixaTituloPagar
         {
             Parcela = parcelaVirtual,
-            TipoBaixa = Domain.Enuns.TipoBaixaPagar.Adiantamento.ToString(),
+            TipoBaixa = Domain.Enuns.TipoBaixaPagar.Abatimento.ToString(),
             DataBaixa = tituloGerado.DataEmissao ?? DateTime.Today,
             ValorBruto = tituloGerado.ValorBruto,
             ValorLiquido = tituloGerado.ValorLiquido,
