@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using Elbelix.App.Models.Display;
-using Elbelix.App.Modules.Windows.Modules.Display.Wrapper;
-using Elbelix.App.Services;
+using Horizon.App.Models.Display;
+using Horizon.App.Modules.Windows.Modules.Display.Wrapper;
+using Horizon.App.Services;
 
 
-namespace Elbelix.App;
+namespace Horizon.App;
 
 /// <summary>
 /// Interaction logic for SaveNewProfileDialog.xaml

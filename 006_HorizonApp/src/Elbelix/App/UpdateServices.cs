@@ -1,7 +1,7 @@
 using System.Net.Http.Headers;
 using System.Net.Http;
 using LogHandler;
-using ElbelixApplication;
+using HorizonApplication;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,10 +11,10 @@ using System.Net.NetworkInformation;
 using System.Security.Principal;
 using System.Windows;
 using System.Threading.Tasks;
-using ElbelixUpdater;
-using Elbelix.App.Services;
+using HorizonUpdater;
+using Horizon.App.Services;
 
-namespace Elbelix.App;
+namespace Horizon.App;
 
 public static class UpdateServices
 {
