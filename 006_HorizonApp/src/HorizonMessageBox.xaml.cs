@@ -15,11 +15,14 @@ namespace Horizon.App
         public bool hasOwner = true;
 
         /// <summary>
-        /// Shows a single message with an OK button. The window never sets confirmed itself.
+        /// Shows a single message with an OK button. The window never sets confirmed itself. An
+        /// error shows the warning icon; shouldLog also writes the message and code to the error log.
         /// </summary>
-        public HorizonMessageBox(string message, int errorCode, bool hasOwner = true, bool showWarningIcon = true)
+        public HorizonMessageBox(string message, int errorCode, bool hasOwner = true, bool isError = true, bool shouldLog = false)
         {
             this.InitializeComponent();
+            if (shouldLog)
+                ErrorLogger.LogError(nameof(HorizonMessageBox), new List<StatusModel> { new StatusModel { ErrorCode = errorCode, Error = message } });
             MessageTextBlock.Text = message;
             this.hasOwner = hasOwner;
 
@@ -29,7 +32,7 @@ namespace Horizon.App
                 Loaded += (s, a) => { this.CenterWindowOnScreen(); };
             // Collapsed rather than Hidden, so the icon's 32-pixel column and margin take no
             // space.
-            WarningImage.Visibility = showWarningIcon ? Visibility.Visible : Visibility.Collapsed;
+            WarningImage.Visibility = isError ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void CloseButton_Click(object sender, RoutedEventArgs e)

@@ -13,7 +13,7 @@ namespace Horizon.App.Services
         /// Loaded or later. Example: a screen at X=1920, 1920 wide, and an 800-wide window give
         /// Left = 1920 + 560 = 2480.
         /// </summary>
-        public static void CenterWindowOnScreen(Window window,double horizontalShift = 0,double verticalShift = 0)
+        public static void CenterWindowOnScreen(this Window window,double horizontalShift = 0,double verticalShift = 0)
         {
             // Screen.FromHandle picks the monitor that holds the largest part of the window.
             Forms.Screen screen = Forms.Screen.FromHandle(new WindowInteropHelper(window).Handle);
