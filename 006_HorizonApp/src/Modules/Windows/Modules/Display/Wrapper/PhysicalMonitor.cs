@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 using Horizon.App.Models.Display;
 using Horizon.App.Modules.Windows.Modules.Display.Interop;
 using LogHandler;
-using Api = Horizon.App.Modules.Windows.Modules.Display.Interop.Win32.Dxva2.HighlevelMonitorConfigurationApi;
+using MonitorApi = Horizon.App.Modules.Windows.Modules.Display.Interop.Win32.Dxva2.HighlevelMonitorConfigurationApi;
 
 namespace Horizon.App.Modules.Windows.Modules.Display.Wrapper;
 
@@ -29,29 +29,29 @@ public class PhysicalMonitor
 		MonitorName = monitorName;
 		Brightness = new MinMaxValUint(() =>
 		{
-			Api.GetMonitorBrightness(HMonitor, out uint min, out uint val, out uint max);
+			MonitorApi.GetMonitorBrightness(HMonitor, out uint min, out uint val, out uint max);
 			return Tuple.Create(min, val, max);
-		}, (min, val, max) => Api.SetMonitorBrightness(HMonitor, val));
+		}, (min, val, max) => MonitorApi.SetMonitorBrightness(HMonitor, val));
 		Contrast = new MinMaxValUint(() =>
 		{
-			Api.GetMonitorContrast(HMonitor, out uint min, out uint val, out uint max);
+			MonitorApi.GetMonitorContrast(HMonitor, out uint min, out uint val, out uint max);
 			return Tuple.Create(min, val, max);
-		}, (min, val, max) => Api.SetMonitorContrast(HMonitor, val));
-		Gain = new ColorChannels(GainOf(Api.MC_GAIN_TYPE.MC_RED_GAIN), GainOf(Api.MC_GAIN_TYPE.MC_GREEN_GAIN), GainOf(Api.MC_GAIN_TYPE.MC_BLUE_GAIN));
-		Drive = new ColorChannels(DriveOf(Api.MC_DRIVE_TYPE.MC_RED_DRIVE), DriveOf(Api.MC_DRIVE_TYPE.MC_GREEN_DRIVE), DriveOf(Api.MC_DRIVE_TYPE.MC_BLUE_DRIVE));
+		}, (min, val, max) => MonitorApi.SetMonitorContrast(HMonitor, val));
+		Gain = new ColorChannels(GainOf(MonitorApi.MC_GAIN_TYPE.MC_RED_GAIN), GainOf(MonitorApi.MC_GAIN_TYPE.MC_GREEN_GAIN), GainOf(MonitorApi.MC_GAIN_TYPE.MC_BLUE_GAIN));
+		Drive = new ColorChannels(DriveOf(MonitorApi.MC_DRIVE_TYPE.MC_RED_DRIVE), DriveOf(MonitorApi.MC_DRIVE_TYPE.MC_GREEN_DRIVE), DriveOf(MonitorApi.MC_DRIVE_TYPE.MC_BLUE_DRIVE));
 	}
 
-	private MinMaxValUint GainOf(Api.MC_GAIN_TYPE type) => new(() =>
+	private MinMaxValUint GainOf(MonitorApi.MC_GAIN_TYPE type) => new(() =>
 	{
-		Api.GetMonitorRedGreenOrBlueGain(HMonitor, type, out uint min, out uint val, out uint max);
+		MonitorApi.GetMonitorRedGreenOrBlueGain(HMonitor, type, out uint min, out uint val, out uint max);
 		return Tuple.Create(min, val, max);
-	}, (min, val, max) => Api.SetMonitorRedGreenOrBlueGain(HMonitor, type, val));
+	}, (min, val, max) => MonitorApi.SetMonitorRedGreenOrBlueGain(HMonitor, type, val));
 
-	private MinMaxValUint DriveOf(Api.MC_DRIVE_TYPE type) => new(() =>
+	private MinMaxValUint DriveOf(MonitorApi.MC_DRIVE_TYPE type) => new(() =>
 	{
-		Api.GetMonitorRedGreenOrBlueDrive(HMonitor, type, out uint min, out uint val, out uint max);
+		MonitorApi.GetMonitorRedGreenOrBlueDrive(HMonitor, type, out uint min, out uint val, out uint max);
 		return Tuple.Create(min, val, max);
-	}, (min, val, max) => Api.SetMonitorRedGreenOrBlueDrive(HMonitor, type, val));
+	}, (min, val, max) => MonitorApi.SetMonitorRedGreenOrBlueDrive(HMonitor, type, val));
 
 	/// <summary>
 	/// The refresh rate in Hz of this monitor's display device (EnumDisplaySettings); the address
@@ -66,19 +66,19 @@ public class PhysicalMonitor
 	// Each setter returns a StatusModel: ErrorCode 0, or DisplayErrorCode.ChangeFailed with the
 	// Windows error; shouldLog false leaves the failure out of the log.
 	public StatusModel SetMonitorBrightness(uint value, bool shouldLog = true) =>
-		Result(Api.SetMonitorBrightness(HMonitor, value), "brightness", nameof(SetMonitorBrightness), shouldLog);
+		Result(MonitorApi.SetMonitorBrightness(HMonitor, value), "brightness", nameof(SetMonitorBrightness), shouldLog);
 
 	public StatusModel SetMonitorContrast(uint value, bool shouldLog = true) =>
-		Result(Api.SetMonitorContrast(HMonitor, value), "contrast", nameof(SetMonitorContrast), shouldLog);
+		Result(MonitorApi.SetMonitorContrast(HMonitor, value), "contrast", nameof(SetMonitorContrast), shouldLog);
 
 	public StatusModel SetMonitorRedHue(uint value, bool shouldLog = true) =>
-		Result(Api.SetMonitorRedGreenOrBlueGain(HMonitor, Api.MC_GAIN_TYPE.MC_RED_GAIN, value), "red gain", nameof(SetMonitorRedHue), shouldLog);
+		Result(MonitorApi.SetMonitorRedGreenOrBlueGain(HMonitor, MonitorApi.MC_GAIN_TYPE.MC_RED_GAIN, value), "red gain", nameof(SetMonitorRedHue), shouldLog);
 
 	public StatusModel SetMonitorGreenHue(uint value, bool shouldLog = true) =>
-		Result(Api.SetMonitorRedGreenOrBlueGain(HMonitor, Api.MC_GAIN_TYPE.MC_GREEN_GAIN, value), "green gain", nameof(SetMonitorGreenHue), shouldLog);
+		Result(MonitorApi.SetMonitorRedGreenOrBlueGain(HMonitor, MonitorApi.MC_GAIN_TYPE.MC_GREEN_GAIN, value), "green gain", nameof(SetMonitorGreenHue), shouldLog);
 
 	public StatusModel SetMonitorBlueHue(uint value, bool shouldLog = true) =>
-		Result(Api.SetMonitorRedGreenOrBlueGain(HMonitor, Api.MC_GAIN_TYPE.MC_BLUE_GAIN, value), "blue gain", nameof(SetMonitorBlueHue), shouldLog);
+		Result(MonitorApi.SetMonitorRedGreenOrBlueGain(HMonitor, MonitorApi.MC_GAIN_TYPE.MC_BLUE_GAIN, value), "blue gain", nameof(SetMonitorBlueHue), shouldLog);
 
 	/// <summary>
 	/// Sets the three gains, then has the monitor store its current settings (brightness and
@@ -91,7 +91,7 @@ public class PhysicalMonitor
 			SetMonitorRedHue(red, false),
 			SetMonitorGreenHue(green, false),
 			SetMonitorBlueHue(blue, false),
-			Result(Api.SaveCurrentMonitorSettings(HMonitor), "settings", nameof(SaveMonitorSettings), false)
+			Result(MonitorApi.SaveCurrentMonitorSettings(HMonitor), "settings", nameof(SaveMonitorSettings), false)
 		};
 		return ErrorLogger.LogError(nameof(SaveMonitorSettings), results);
 	}
