@@ -20,7 +20,7 @@ public class Profiles
 
 public class ProfilesModel : StatusModel
 {
-	public Profiles Profile { get; set; }
+	public Profiles? Profile { get; set; }
 }
 
 public class ProfilesListModel : StatusModel
