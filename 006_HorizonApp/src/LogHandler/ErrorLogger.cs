@@ -8,7 +8,7 @@ public static class ErrorLogger
 	/// </summary>
 	public static StatusModel LogError(string source, List<StatusModel> results)
 	{
-		var errors = (results ?? new List<StatusModel>()).Where(r => r != null && r.ErrorCode != 0).ToList();
+		var errors = results.Where(r => r.ErrorCode != 0).ToList();
 		foreach (var error in errors)
 		{
 			Logger.Write("ERROR", source, $"{error.ErrorCode} {error.Error}");
