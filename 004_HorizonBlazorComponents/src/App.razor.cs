@@ -63,7 +63,7 @@ public class App : ComponentBase
         __builder.CloseElement();
         // Classic scripts run in document order, so chart.js defines its globals before the later
         // files execute.
-        __builder.AddMarkupContent(31, "\n    <script src=\"_content/MudBlazor/MudBlazor.min.js\"></script>    \n    <script src=\"lib/bootstrap/dist/js/download.js\"></script> \n    <script src=\"https://cdn.jsdelivr.net/npm/chart.js@4.4.0/dist/chart.umd.min.js\"></script>\n    <script src=\"js/download.js\"></script> \n    <script src=\"js/fluxoCaixaCharts.js\"></script>");
+        __builder.AddMarkupContent(31, "\n    <script src=\"_content/MudBlazor/MudBlazor.min.js\"></script>    \n    <script src=\"lib/bootstrap/dist/js/download.js\"></script> \n    <script src=\"lib/chart.js/dist/chart.umd.js\"></script>\n    <script src=\"js/download.js\"></script> \n    <script src=\"js/fluxoCaixaCharts.js\"></script>");
         __builder.CloseElement();
         __builder.CloseElement();
     }

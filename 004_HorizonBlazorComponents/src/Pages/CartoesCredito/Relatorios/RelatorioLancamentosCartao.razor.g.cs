@@ -191,7 +191,7 @@ using Horizon.Blazor.Components.Layout;
             ));
             __builder.CloseComponent();
             __builder.AddMarkupContent(112, "\n\n");
-            __builder.OpenComponent<global::ModalPesquisaGenerica>(113);
+            __builder.OpenComponent<global::Horizon.Blazor.Components.ModalPesquisaGenerica>(113);
             __builder.AddComponentParameter(114, "Exibindo", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(
                              exibirModalPesquisa
             ));

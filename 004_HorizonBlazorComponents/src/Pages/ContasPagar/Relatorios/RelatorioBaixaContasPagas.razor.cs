@@ -7,7 +7,7 @@ using Horizon.Application.Services.Essenciais;
 using Horizon.Domain.Entities.Essenciais;
 using MudBlazor;
 using Microsoft.JSInterop;
-using Horizon.Blazor.Components.Modais;
+using Horizon.Blazor.Components;
 using System.Collections;
 
 #nullable disable

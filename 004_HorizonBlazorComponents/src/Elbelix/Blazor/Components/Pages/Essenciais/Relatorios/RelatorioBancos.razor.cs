@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Elbelix.Application.Services.Essenciais.Relatorios;
+using Horizon.Application.Services.Essenciais.Relatorios;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -10,7 +10,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
 
-namespace Elbelix.Blazor.Components.Pages.Essenciais.Relatorios;
+namespace Horizon.Blazor.Components.Pages.Essenciais.Relatorios;
 
 /// <summary>
 /// Either role in the comma-separated list grants access.
