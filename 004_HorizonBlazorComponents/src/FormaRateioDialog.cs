@@ -213,7 +213,7 @@ namespace Horizon.Blazor.Components
             }));
             builder.CloseComponent();
 
-            if (NovoRateio.Tipo == TipoForma.PIX)
+            if (NovoRateio.Tipo == TipoForma.Pix)
             {
                 builder.OpenComponent<MudItem>(12);
                 builder.AddComponentParameter(13, "xs", 12);
@@ -236,7 +236,7 @@ namespace Horizon.Blazor.Components
                 }));
                 builder.CloseComponent();
             }
-            else if (NovoRateio.Tipo == TipoForma.BOLETO)
+            else if (NovoRateio.Tipo == TipoForma.Boleto)
             {
                 builder.OpenComponent<MudItem>(15);
                 builder.AddComponentParameter(16, "xs", 12);
@@ -416,7 +416,7 @@ namespace Horizon.Blazor.Components
         /// </summary>
         private static string Rotulo(TipoForma tipo) => tipo switch
         {
-            TipoForma.PIX => "PIX",
+            TipoForma.Pix => "PIX",
             _ => tipo.ToString()
         };
 
@@ -426,8 +426,8 @@ namespace Horizon.Blazor.Components
         /// </summary>
         private static string Detalhes(FormaPagamentoRecebimentoRateioCommand r) => r.Tipo switch
         {
-            TipoForma.PIX => r.ChavePix ?? "",
-            TipoForma.BOLETO => string.Join(" · ", new[] { r.NumeroBoleto, r.CodigoBarras }.Where(x => !string.IsNullOrWhiteSpace(x))),
+            TipoForma.Pix => r.ChavePix ?? "",
+            TipoForma.Boleto => string.Join(" · ", new[] { r.NumeroBoleto, r.CodigoBarras }.Where(x => !string.IsNullOrWhiteSpace(x))),
             _ => r.Observacao ?? ""
         };
 
@@ -451,7 +451,7 @@ namespace Horizon.Blazor.Components
             NovoRateio = new FormaPagamentoRecebimentoRateioCommand
             {
                 ParcelaId = ParcelaId,
-                Tipo = TipoForma.PIX,
+                Tipo = TipoForma.Pix,
                 ChavePix = ChavePixPadrao,
                 Valor = ValorRestante > 0 ? ValorRestante : 0
             };
@@ -462,13 +462,13 @@ namespace Horizon.Blazor.Components
         {
             // Leaving PIX clears the key so it is not saved with another type. Coming back to PIX
             // refills the person's default key.
-            if (NovoRateio.Tipo == TipoForma.PIX)
+            if (NovoRateio.Tipo == TipoForma.Pix)
                 NovoRateio.ChavePix ??= ChavePixPadrao;
             else
                 NovoRateio.ChavePix = null;
 
             // Boleto fields are cleared for every other type for the same reason.
-            if (NovoRateio.Tipo != TipoForma.BOLETO)
+            if (NovoRateio.Tipo != TipoForma.Boleto)
             {
                 NovoRateio.NumeroBoleto = null;
                 NovoRateio.CodigoBarras = null;
@@ -518,14 +518,14 @@ namespace Horizon.Blazor.Components
                 return;
             }
 
-            if (NovoRateio.Tipo == TipoForma.PIX && string.IsNullOrWhiteSpace(NovoRateio.ChavePix))
+            if (NovoRateio.Tipo == TipoForma.Pix && string.IsNullOrWhiteSpace(NovoRateio.ChavePix))
             {
                 ErroMensagem = "Informe a chave PIX.";
                 return;
             }
 
             // A boleto needs at least one of the two, either the number or the barcode.
-            if (NovoRateio.Tipo == TipoForma.BOLETO
+            if (NovoRateio.Tipo == TipoForma.Boleto
                 && string.IsNullOrWhiteSpace(NovoRateio.NumeroBoleto)
                 && string.IsNullOrWhiteSpace(NovoRateio.CodigoBarras))
             {

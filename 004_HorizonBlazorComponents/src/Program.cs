@@ -9,6 +9,9 @@ var builder = WebApplication.CreateBuilder(args);
 // Add services to the container.
 builder.Services.AddRazorComponents().AddInteractiveServerComponents();
 builder.Services.AddMudServices();
+// What UseAuthentication/UseAuthorization need; there is no sign-in, so no scheme is added.
+builder.Services.AddAuthentication();
+builder.Services.AddAuthorization();
 
 builder.Services.Dependencias();
 

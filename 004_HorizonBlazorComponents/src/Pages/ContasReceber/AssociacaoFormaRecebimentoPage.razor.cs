@@ -694,7 +694,7 @@ public class AssociacaoFormaRecebimentoPage : ComponentBase
                             __builder5.CloseComponent();
                             // PIX shows the key field and Boleto shows number and barcode; any
                             // other type shows only Observação.
-                            if (formaAtual.Tipo == TipoForma.PIX)
+                            if (formaAtual.Tipo == TipoForma.Pix)
                             {
                                 __builder5.OpenComponent<MudItem>(418);
                                 __builder5.AddComponentParameter(419, "xs", (object)12);
@@ -1129,7 +1129,7 @@ public class AssociacaoFormaRecebimentoPage : ComponentBase
                 ? new FormaPagamentoRecebimentoRateioCommand
                 {
                     ParcelaId = parcela.Id,
-                    Tipo = TipoForma.PIX,
+                    Tipo = TipoForma.Pix,
                     ChavePix = parcela.ChavePixPadrao
                 }
                 : new FormaPagamentoRecebimentoRateioCommand
@@ -1192,7 +1192,7 @@ public class AssociacaoFormaRecebimentoPage : ComponentBase
             return;
         }
 
-        if (formaAtual.Tipo == TipoForma.PIX)
+        if (formaAtual.Tipo == TipoForma.Pix)
         {
             // ??= fills only a null key. A key already typed is kept, and an empty string is not
             // replaced by the default. Leaving PIX sets the key to null, so switching away and
@@ -1231,7 +1231,7 @@ public class AssociacaoFormaRecebimentoPage : ComponentBase
 
         // PIX needs a non-blank key, and Boleto needs at least one of the number or the barcode.
         // Any other type saves with no extra field required.
-        if (formaAtual.Tipo == TipoForma.PIX && string.IsNullOrWhiteSpace(formaAtual.ChavePix))
+        if (formaAtual.Tipo == TipoForma.Pix && string.IsNullOrWhiteSpace(formaAtual.ChavePix))
         {
             Snackbar.Add("Informe a chave PIX.", Severity.Warning);
             return;
@@ -1341,7 +1341,7 @@ public class AssociacaoFormaRecebimentoPage : ComponentBase
     /// </summary>
     private static string Rotulo(TipoForma tipo) => tipo switch
     {
-        TipoForma.PIX => "PIX",
+        TipoForma.Pix => "PIX",
         _ => tipo.ToString()
     };
 
