@@ -14,6 +14,8 @@ builder.Services.AddAuthentication();
 builder.Services.AddAuthorization();
 
 builder.Services.Dependencias();
+// AjudeOProjeto injects HttpClient, as the desktop start registers it.
+builder.Services.AddScoped<HttpClient>(sp => new HttpClient());
 
 #region SQLITE
         string dbPath = Path.Combine(Directory.GetCurrentDirectory(), "HorizonWeb.db");
