@@ -1,6 +1,8 @@
+using Horizon.Blazor.Extensions;
 using Horizon.Infra.Data;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using MudBlazor.Services;
 
 namespace Horizon.Tests;
 
@@ -10,20 +12,27 @@ namespace Horizon.Tests;
 /// </summary>
 public static class HorizonTestServices
 {
-    public static ServiceProvider Criar()
+    public static ServiceProvider Criar() => Registrar(new ServiceCollection()).BuildServiceProvider();
+
+    /// <summary>
+    /// Registers the starts' services in <paramref name="services"/> (a bunit context's, for
+    /// screens); the database is migrated and seeded first, on its own provider.
+    /// </summary>
+    public static IServiceCollection Registrar(IServiceCollection services)
     {
         var arquivo = Path.Combine(Path.GetTempPath(), $"horizon-tests-{Guid.NewGuid():N}.db");
-        var services = new ServiceCollection();
+        services.AddMudServices();
+        services.Dependencias();
         services.AddDbContextFactory<AppDbContext>(options =>
             options.UseSqlite($"Data Source={arquivo}"), ServiceLifetime.Singleton);
         services.AddScoped(p => p.GetRequiredService<IDbContextFactory<AppDbContext>>().CreateDbContext());
 
-        var provider = services.BuildServiceProvider();
-        using var scope = provider.CreateScope();
-        var db = scope.ServiceProvider.GetRequiredService<AppDbContext>();
-        db.Database.Migrate();
-        Semear(db);
-        return provider;
+        using (var db = new AppDbContext(new DbContextOptionsBuilder<AppDbContext>().UseSqlite($"Data Source={arquivo}").Options))
+        {
+            db.Database.Migrate();
+            Semear(db);
+        }
+        return services;
     }
 
     /// <summary>The seeding calls of 004's Program.cs, in its order.</summary>

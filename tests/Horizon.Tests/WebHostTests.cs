@@ -16,6 +16,8 @@ public class WebHostTests
     {
         var pasta = Directory.CreateTempSubdirectory("horizon-web-").FullName;
         var anterior = Directory.GetCurrentDirectory();
+        // The factory finds 004's content root through this manifest, in the current directory.
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "MvcTestingAppManifest.json"), Path.Combine(pasta, "MvcTestingAppManifest.json"));
         Directory.SetCurrentDirectory(pasta);
         try
         {

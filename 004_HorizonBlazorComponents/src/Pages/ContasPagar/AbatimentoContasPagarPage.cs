@@ -517,7 +517,7 @@ namespace Horizon.Blazor.Components.Pages.ContasPagar
         /// </summary>
         private async Task PesquisarAsync()
         {
-            creditos = await CredorAdiantadoService.BuscarFiltradoAsync(filtro.CredorId);
+            creditos = await CredorAdiantadoService.BuscarFiltradoAsync(filtro.CredorId, null);
 
             if (filtro.DataInicio.HasValue)
                 creditos = creditos.Where(c => c.DataRegistro >= filtro.DataInicio.Value).ToList();
@@ -575,14 +575,14 @@ namespace Horizon.Blazor.Components.Pages.ContasPagar
             try
             {
                 var command = new ConsumirCreditoAdiantadoCommand(
-                    IdCreditoAdiantado: creditoSelecionado!.Id,
-                    IdCredor: formAbatimento.CredorDestinoId,
-                    IdDocumento: formAbatimento.DocumentoId,
+                    CredorAdiantadoId: creditoSelecionado!.Id,
+                    CredorDestinoId: formAbatimento.CredorDestinoId,
+                    DocumentoId: formAbatimento.DocumentoId,
                     NumeroDocumento: string.IsNullOrWhiteSpace(formAbatimento.NumeroDocumento) ? "S/N" : formAbatimento.NumeroDocumento,
                     DataEmissao: formAbatimento.DataEmissao ?? DateTime.Today,
                     DataVencimento: formAbatimento.DataVencimento ?? DateTime.Today,
-                    ValorAbatimento: formAbatimento.ValorAbater,
-                    Observacao: formAbatimento.Observacoes ?? string.Empty,
+                    ValorAbater: formAbatimento.ValorAbater,
+                    Observacoes: formAbatimento.Observacoes ?? string.Empty,
                     ""
                 );
 

@@ -819,7 +819,7 @@ public class AssociacaoFormaPagamentoPage : ComponentBase
                 filtro.CredorId,
                 filtro.DocumentoId,
                 filtro.TitularidadeId,
-                filtro.NumeroTitulo);
+                filtro.NumeroTitulo, null, null);
 
             var lista = parcelas;
 

@@ -544,15 +544,15 @@ public class AbatimentoContasReceberPage : ComponentBase
         try
         {
             var request = new ConsumirCreditoAdiantadoCommand(
-                AdiantamentoId: creditoSelecionado!.Id,
+                ClienteAdiantadoId: creditoSelecionado!.Id,
                 ClienteDestinoId: formAbatimento.ClienteDestinoId,
                 DocumentoId: formAbatimento.DocumentoId,
-                Numero: string.IsNullOrWhiteSpace(formAbatimento.NumeroDocumento) ? "S/N" : formAbatimento.NumeroDocumento,
+                NumeroDocumento: string.IsNullOrWhiteSpace(formAbatimento.NumeroDocumento) ? "S/N" : formAbatimento.NumeroDocumento,
                 DataEmissao: formAbatimento.DataEmissao ?? DateTime.Today,
                 DataVencimento: formAbatimento.DataVencimento ?? DateTime.Today,
                 ValorAbater: formAbatimento.ValorAbater,
                 Observacoes: formAbatimento.Observacoes ?? string.Empty,
-                Usuario: "");
+                "");
 
             await ClienteAdiantadoService.ConsumirCreditoGerandoTituloAsync(request);
 

@@ -130,7 +130,7 @@ namespace Horizon.Blazor.Components.Pages.ContasReceber
                     filtro.ClienteId,
                     filtro.DocumentoId,
                     filtro.TitularidadeId,
-                    filtro.NumeroTitulo);
+                    filtro.NumeroTitulo, null, null);
 
                 // The centre of cost and document number filters run in memory after the
                 // repository call, which takes neither. A parcel passes the centre filter when any

@@ -993,7 +993,7 @@ public class AssociacaoFormaRecebimentoPage : ComponentBase
                 filtro.ClienteId,
                 filtro.DocumentoId,
                 filtro.TitularidadeId,
-                filtro.NumeroTitulo);
+                filtro.NumeroTitulo, null, null);
 
             // Filtro de centro de custo é feito em memória.
             if (filtro.CentroCustoId is not null)

@@ -129,12 +129,12 @@ namespace Horizon.Blazor.Components.Pages.ContasReceber
                 var idsParcelas = parcelasSelecionadas.Select(p => p.Id).ToList();
 
                 var command = new EfetuarBaixaReceberCommand(
-                    idsParcelas: idsParcelas,
-                    tipoBaixa: dadosBaixa.TipoBaixa,
-                    dataBaixa: dadosBaixa.DataBaixa,
-                    contaCaixaId: contaCaixaId,
-                    contaBancoId: contaBancoId,
-                    observacao: dadosBaixa.Observacao
+                    ParcelasIds: idsParcelas,
+                    Tipo: dadosBaixa.TipoBaixa,
+                    DataBaixa: dadosBaixa.DataBaixa,
+                    ContaCaixaId: contaCaixaId,
+                    ContaBancoId: contaBancoId,
+                    Observacao: dadosBaixa.Observacao
                 );
 
                 await BaixaService.EfetuarBaixaAsync(command);
