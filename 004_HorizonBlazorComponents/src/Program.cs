@@ -9,8 +9,13 @@ var builder = WebApplication.CreateBuilder(args);
 // Add services to the container.
 builder.Services.AddRazorComponents().AddInteractiveServerComponents();
 builder.Services.AddMudServices();
+// What UseAuthentication/UseAuthorization need; there is no sign-in, so no scheme is added.
+builder.Services.AddAuthentication();
+builder.Services.AddAuthorization();
 
 builder.Services.Dependencias();
+// AjudeOProjeto injects HttpClient, as the desktop start registers it.
+builder.Services.AddScoped<HttpClient>(sp => new HttpClient());
 
 #region SQLITE
         string dbPath = Path.Combine(Directory.GetCurrentDirectory(), "HorizonWeb.db");
