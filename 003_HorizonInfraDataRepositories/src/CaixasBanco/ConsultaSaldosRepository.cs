@@ -127,8 +127,8 @@ namespace Horizon.Infra.Data.Repositories.CaixasBanco
             var qConciliados = context.LancamentosConciliados
                 .Where(l => isBanco ? l.ContaBancoId == contaId : l.ContaCaixaId == contaId);
             // The last reconciliation date is taken from all of the account's reconciled entries,
-            // with no limit to the reference day.
-            var lastConciliadoDate = await qConciliados.MaxAsync(l => l.DataConciliacao);
+            // with no limit to the reference day; an account with none gets null.
+            var lastConciliadoDate = await qConciliados.MaxAsync(l => (DateTime?)l.DataConciliacao);
 
             // 1. Saldo Conciliado Anterior (Data Movimentacao <= dataAnteriorFim)
             var lConciliadoAnterior = await qConciliados

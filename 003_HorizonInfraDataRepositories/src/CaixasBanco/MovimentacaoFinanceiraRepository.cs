@@ -125,6 +125,9 @@ namespace Horizon.Infra.Data.Repositories.CaixasBanco
             await using var context = await _dbContextFactory.CreateDbContextAsync();
             // The reversal uses the values of the object passed in, not the stored row.
             AplicarImpactoSaldo(context, mov, true);
+            // The accounts were just loaded by Find; the listed copies must not be attached beside them.
+            mov.ContaCaixa = null!;
+            mov.ContaBanco = null!;
             context.MovimentacoesFinanceiras.Remove(mov);
             await context.SaveChangesAsync();
         }

@@ -90,6 +90,11 @@ namespace Horizon.Infra.Data.Repositories.CaixasBanco
 
             // Reverses using the caller's Valor and account ids, not the stored row.
             AplicarImpactoTransferencia(context, transferencia, reverso: true);
+            // The accounts were just loaded by Find; the listed copies must not be attached beside them.
+            transferencia.ContaBancoOrigem = null;
+            transferencia.ContaCaixaOrigem = null;
+            transferencia.ContaBancoDestino = null;
+            transferencia.ContaCaixaDestino = null;
 
             context.TransferenciasContas.Remove(transferencia);
             await context.SaveChangesAsync();
