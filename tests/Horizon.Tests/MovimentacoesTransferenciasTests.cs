@@ -3,14 +3,12 @@ using Bunit;
 using Horizon.Application.DTOs.CaixasBanco;
 using Horizon.Application.Services.CaixasBanco;
 using Horizon.Blazor.Components.Pages.CaixasBanco;
-using Horizon.Blazor.Extensions;
 using Horizon.Domain.Entities.Essenciais;
 using Horizon.Infra.Data;
 using Microsoft.AspNetCore.Components;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
-using MudBlazor.Services;
 
 namespace Horizon.Tests;
 
@@ -31,7 +29,9 @@ public class MovimentacoesTransferenciasTests : IAsyncLifetime
 
     public MovimentacoesTransferenciasTests()
     {
-        fabrica = HorizonTestServices.Criar().Fabrica();
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        HorizonTestServices.Registrar(ctx.Services);
+        fabrica = ctx.Services.Fabrica();
         using (var db = fabrica.CreateDbContext())
         {
             db.ContasBanco.Add(new ContaBanco
@@ -43,12 +43,6 @@ public class MovimentacoesTransferenciasTests : IAsyncLifetime
             });
             db.SaveChanges();
         }
-
-        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
-        ctx.Services.AddMudServices();
-        ctx.Services.Dependencias();
-        ctx.Services.AddSingleton(fabrica);
-        ctx.Services.AddScoped(p => p.GetRequiredService<IDbContextFactory<AppDbContext>>().CreateDbContext());
         ctx.Render<MudPopoverProvider>();
         dialogos = ctx.Render<MudDialogProvider>();
         avisos = ctx.Render<MudSnackbarProvider>();
