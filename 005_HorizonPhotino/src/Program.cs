@@ -4,8 +4,6 @@ using System.Linq;
 using System.Net.Http;
 using Horizon.Blazor.Components;
 using Horizon.Blazor.Extensions;
-using Horizon.Blazor.Presenters;
-using Horizon.Blazor.Presenters.Interface;
 using Horizon.Infra.Data;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
