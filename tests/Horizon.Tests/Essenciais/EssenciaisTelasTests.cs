@@ -75,10 +75,11 @@ public class EssenciaisTelasTests : IAsyncLifetime
                 Escolher(tela, "Titularidade Responsável", "0001 - Titular Padrão");
                 Digitar(tela, "Nº Agência (Ex: 1234-5)", "1234");
                 Digitar(tela, "Nome da Agência (Ex: Agência Centro)", "Centro");
+                Digitar(tela, "Saldo Inicial", "150");
             },
             "Nº Conta (Ex: 98765-4)", "55501", "55502",
             "Conta bancária cadastrada com sucesso!", "Conta bancária editada com sucesso!", "Conta bancária excluída com sucesso!",
-            db => db.ContasBanco.Select(c => c.NumeroConta));
+            db => db.ContasBanco.Select(c => c.NumeroConta), saldo: "R$ 150,00");
 
     [Fact]
     public void Conta_caixa_e_criada_alterada_e_removida() =>
@@ -87,10 +88,11 @@ public class EssenciaisTelasTests : IAsyncLifetime
             {
                 Digitar(tela, "Número da Conta", "0003");
                 Escolher(tela, "Titularidade Responsável", "0001 - Titular Padrão");
+                Digitar(tela, "Saldo Inicial", "150");
             },
             "Nome da Conta (Ex: Caixinha do Escritório)", "Caixinha", "Caixinha do Escritório",
             "Conta Caixa cadastrada com sucesso!", "Conta Caixa editada com sucesso!", "Conta Caixa excluída com sucesso!",
-            db => db.ContasCaixas.Select(c => c.NomeConta));
+            db => db.ContasCaixas.Select(c => c.NomeConta), saldo: "R$ 150,00");
 
     [Fact]
     public void Cliente_e_criado_alterado_e_removido() =>
@@ -141,11 +143,13 @@ public class EssenciaisTelasTests : IAsyncLifetime
     /// <summary>
     /// The whole job of one register screen, as the user goes through it. <paramref name="filtro"/>
     /// names the list's filter field the user types the name into where the seeded rows fill more
-    /// than one page; <paramref name="bloqueio"/>, the message of a removal the page refuses.
+    /// than one page; <paramref name="bloqueio"/>, the message of a removal the page refuses;
+    /// <paramref name="saldo"/>, the current balance an account's row shows: its opening balance,
+    /// kept when the account is changed.
     /// </summary>
     private void CriarAlterarRemover<T>(string botaoNovo, string erroFormularioVazio, Action<IRenderedComponent<T>> preencher,
         string campoNome, string nome, string novoNome, string criado, string editado, string excluido,
-        Func<AppDbContext, IQueryable<string>> nomesGravados, string? filtro = null, string? bloqueio = null) where T : IComponent
+        Func<AppDbContext, IQueryable<string>> nomesGravados, string? filtro = null, string? bloqueio = null, string? saldo = null) where T : IComponent
     {
         var tela = ctx.Render<T>();
         tela.WaitForAssertion(() => Assert.Contains(tela.FindAll("button"), b => b.TextContent.Trim() == botaoNovo));
@@ -161,14 +165,14 @@ public class EssenciaisTelasTests : IAsyncLifetime
         Digitar(tela, campoNome, nome);
         Clicar(tela, "Salvar");
         Aviso(criado);
-        Linha(tela, nome, filtro);
+        Assert.Contains(saldo ?? nome, Linha(tela, nome, filtro).TextContent);
         using (var db = fabrica.CreateDbContext()) Assert.Contains(nome, nomesGravados(db).ToList());
 
         Linha(tela, nome, filtro).QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Editar").Click();
         Digitar(tela, campoNome, novoNome);
         Clicar(tela, "Salvar");
         Aviso(editado);
-        Linha(tela, novoNome, filtro);
+        Assert.Contains(saldo ?? novoNome, Linha(tela, novoNome, filtro).TextContent);
         using (var db = fabrica.CreateDbContext())
         {
             var nomes = nomesGravados(db).ToList();
