@@ -9,9 +9,8 @@ var builder = WebApplication.CreateBuilder(args);
 // Add services to the container.
 builder.Services.AddRazorComponents().AddInteractiveServerComponents();
 builder.Services.AddMudServices();
-// What UseAuthentication/UseAuthorization need; there is no sign-in, so no scheme is added.
+// What UseAuthentication needs (AddRazorComponents already registers authorization); there is no sign-in, so no scheme is added.
 builder.Services.AddAuthentication();
-builder.Services.AddAuthorization();
 
 builder.Services.Dependencias();
 // AjudeOProjeto injects HttpClient, as the desktop start registers it.
