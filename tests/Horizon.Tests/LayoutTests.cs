@@ -22,8 +22,6 @@ public class LayoutTests
         var tipos = typeof(NavMenu).Assembly.GetTypes();
         var rotas = tipos.SelectMany(t => t.GetCustomAttributes<RouteAttribute>()).Select(r => r.Template)
             .ToHashSet(StringComparer.OrdinalIgnoreCase);
-        // The screens of these two back links (movimentações and transferências) are still to come.
-        rotas.UnionWith(["/movimentacoes", "/transferencias"]);
         var ajudas = tipos.Where(t => t.Namespace?.StartsWith("Horizon.Blazor.Components.Pages.Ajuda") == true
             && t.GetCustomAttribute<RouteAttribute>() != null).ToList();
         Assert.Equal(26, ajudas.Count);
