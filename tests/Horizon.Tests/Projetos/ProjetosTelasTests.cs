@@ -363,8 +363,4 @@ internal sealed class CenarioProjetos : IAsyncDisposable
     }
 
     public void Aviso(string mensagem) => Avisos.WaitForAssertion(() => Assert.Contains(mensagem, Avisos.Markup));
-
-    /// <summary>The file the page handed to downloadFile last under <paramref name="arquivo"/>.</summary>
-    public byte[] Baixado(string arquivo) => Convert.FromBase64String(
-        (string)Ctx.JSInterop.Invocations["downloadFile"].Last(i => (string)i.Arguments[0]! == arquivo).Arguments[2]!);
 }
