@@ -29,7 +29,7 @@ public class ProjetosTelasTests : IAsyncLifetime
     {
         var tela = c.Ctx.Render<ProjetoPage>();
         c.Clicar(tela, "Novo Projeto");
-        tela.WaitForAssertion(() => Assert.Contains("Novo Projeto", tela.Find("h5").TextContent));
+        tela.WaitForAssertion(() => Assert.Contains("Novo Projeto", tela.Find("h5").TextContent), CenarioProjetos.Espera);
 
         // Without a name the form does not submit.
         c.Clicar(tela, "Salvar");
@@ -40,7 +40,7 @@ public class ProjetosTelasTests : IAsyncLifetime
         c.Digitar(tela, "Valor Estimado", "5000");
         c.Clicar(tela, "Salvar");
         c.Aviso("Projeto cadastrado com sucesso!");
-        tela.WaitForAssertion(() => Assert.Contains("Reforma da Sede", tela.Find("tbody").TextContent));
+        tela.WaitForAssertion(() => Assert.Contains("Reforma da Sede", tela.Find("tbody").TextContent), CenarioProjetos.Espera);
         using (var db = c.Fabrica.CreateDbContext())
         {
             var projeto = db.Projetos.Single();
@@ -52,7 +52,7 @@ public class ProjetosTelasTests : IAsyncLifetime
         using (var db = c.Fabrica.CreateDbContext()) projetoId = db.Projetos.Single().Id;
         c.Planejamento(projetoId, "Plano da Sede", CenarioProjetos.Inicio, CenarioProjetos.Inicio.AddDays(9)).Wait();
         tela.FindAll("tbody tr button.mud-icon-button").Last().Click();
-        c.Dialogos.WaitForAssertion(() => Assert.Contains("não pode ser excluído pois possui planejamentos", c.Dialogos.Markup));
+        c.Dialogos.WaitForAssertion(() => Assert.Contains("não pode ser excluído pois possui planejamentos", c.Dialogos.Markup), CenarioProjetos.Espera);
         c.ClicarNoDialogo("Entendi");
         using (var db = c.Fabrica.CreateDbContext()) Assert.Single(db.Projetos);
     }
@@ -62,7 +62,7 @@ public class ProjetosTelasTests : IAsyncLifetime
     {
         var projeto = c.Projeto(comTarefas: false);
         var tela = c.Ctx.Render<EstruturaProjetoPage>();
-        tela.WaitForAssertion(() => c.Clicar(tela, "Montar EAP"));
+        tela.WaitForAssertion(() => c.Clicar(tela, "Montar EAP"), CenarioProjetos.Espera);
 
         c.Digitar(tela, "Máscara (Ex: 1.1.1)", "1");
         c.Digitar(tela, "Descrição", "Fundação");
@@ -80,7 +80,7 @@ public class ProjetosTelasTests : IAsyncLifetime
 
         c.Escolher(tela, "Unidade de Medida", (int?)c.Unidade("m2"));
         c.Clicar(tela, "Salvar Tarefa");
-        tela.WaitForAssertion(() => Assert.Equal(2, tela.FindAll("tbody tr").Count));
+        tela.WaitForAssertion(() => Assert.Equal(2, tela.FindAll("tbody tr").Count), CenarioProjetos.Espera);
         var linhas = tela.FindAll("tbody tr").Select(l => l.TextContent).ToList();
         Assert.Contains("R$ 300,00", linhas[0]);
         Assert.Contains("m2", linhas[1]);
@@ -105,7 +105,7 @@ public class ProjetosTelasTests : IAsyncLifetime
         c.Escolher(tela, "Projeto Vinculado", projeto);
         c.Clicar(tela, "Salvar");
         c.Aviso("Planejamento cadastrado com sucesso!");
-        tela.WaitForAssertion(() => Assert.Contains("Cronograma 2026", tela.Find("tbody").TextContent));
+        tela.WaitForAssertion(() => Assert.Contains("Cronograma 2026", tela.Find("tbody").TextContent), CenarioProjetos.Espera);
 
         using var db = c.Fabrica.CreateDbContext();
         var plano = db.Planejamentos.Include(p => p.Tarefas).Single();
@@ -118,8 +118,8 @@ public class ProjetosTelasTests : IAsyncLifetime
     {
         c.Planejamento(c.Projeto(), "Cronograma 2026", CenarioProjetos.Inicio, CenarioProjetos.Inicio.AddDays(29)).Wait();
         var tela = c.Ctx.Render<EstruturaPlanejamentoPage>();
-        tela.WaitForAssertion(() => c.Clicar(tela, "Montar Cronograma"));
-        tela.WaitForAssertion(() => Assert.Equal(5, tela.FindAll("tbody tr").Count));
+        tela.WaitForAssertion(() => c.Clicar(tela, "Montar Cronograma"), CenarioProjetos.Espera);
+        tela.WaitForAssertion(() => Assert.Equal(5, tela.FindAll("tbody tr").Count), CenarioProjetos.Espera);
 
         tela.FindAll("tbody tr").First(l => l.TextContent.Contains("Escavação")).QuerySelector("button")!.Click();
         c.Data(tela, "Data de Início", new DateTime(2026, 3, 10));
@@ -130,7 +130,7 @@ public class ProjetosTelasTests : IAsyncLifetime
         c.Data(tela, "Data de Término", new DateTime(2026, 3, 12));
         c.Clicar(tela, "Salvar Datas");
         c.Aviso("Datas ajustadas e tarefas sintéticas recalculadas!");
-        tela.WaitForAssertion(() => Assert.Contains("10/03/2026", tela.FindAll("tbody tr").First(l => l.TextContent.Contains("Escavação")).TextContent));
+        tela.WaitForAssertion(() => Assert.Contains("10/03/2026", tela.FindAll("tbody tr").First(l => l.TextContent.Contains("Escavação")).TextContent), CenarioProjetos.Espera);
         // Group "1" now runs from its earliest to its latest child: 1.1 from the 10th, 1.2 to the plan's end.
         var grupo = tela.FindAll("tbody tr").First(l => l.TextContent.Contains("Fundação")).TextContent;
         Assert.Contains("02/03/2026", grupo);
@@ -153,9 +153,9 @@ public class ProjetosTelasTests : IAsyncLifetime
         var botao = tela.FindAll("button").First(b => b.TextContent.Contains("Gerar Dashboard"));
         Assert.True(botao.HasAttribute("disabled"));
 
-        tela.WaitForAssertion(() => c.Escolher(tela, "Planejamento", plano));
+        tela.WaitForAssertion(() => c.Escolher(tela, "Planejamento", plano), CenarioProjetos.Espera);
         tela.FindAll("button").First(b => b.TextContent.Contains("Gerar Dashboard")).Click();
-        tela.WaitForAssertion(() => Assert.Contains("5 dias analisados", tela.Markup), TimeSpan.FromSeconds(5));
+        tela.WaitForAssertion(() => Assert.Contains("5 dias analisados", tela.Markup), CenarioProjetos.Espera);
 
         // Analytic tasks: 300 + 200 + 100 over five days = 120 a day, 600 in all.
         Assert.Contains("R$ 600,00", tela.Markup);
@@ -173,12 +173,12 @@ public class ProjetosTelasTests : IAsyncLifetime
         c.Projeto();
         c.Titulos(CenarioProjetos.Inicio, 1000m);
         var tela = c.Ctx.Render<AssociacaoFinanceiraPage>();
-        tela.WaitForAssertion(() => c.Clicar(tela, "Ver Tarefas"));
-        tela.WaitForAssertion(() => Assert.Contains("Escavação", tela.Markup));
+        tela.WaitForAssertion(() => c.Clicar(tela, "Ver Tarefas"), CenarioProjetos.Espera);
+        tela.WaitForAssertion(() => Assert.Contains("Escavação", tela.Markup), CenarioProjetos.Espera);
         tela.FindAll("tbody tr").First(l => l.TextContent.Contains("Escavação")).QuerySelector("button")!.Click();
 
-        tela.WaitForAssertion(() => c.Clicar(tela, "+ Vincular Parcela"));
-        c.Dialogos.WaitForAssertion(() => Assert.Contains("Pesquisar", c.Dialogos.Markup));
+        tela.WaitForAssertion(() => c.Clicar(tela, "+ Vincular Parcela"), CenarioProjetos.Espera);
+        c.Dialogos.WaitForAssertion(() => Assert.Contains("Pesquisar", c.Dialogos.Markup), CenarioProjetos.Espera);
         c.Digitar(c.Dialogos, "Código do Título ou Nome da Pessoa", "Credor");
         c.ClicarNoDialogo("Pesquisar");
         c.ClicarNoDialogo("Vincular");
@@ -190,7 +190,7 @@ public class ProjetosTelasTests : IAsyncLifetime
         c.Digitar(c.Dialogos, "Valor a Associar (R$)", "250");
         c.ClicarNoDialogo("Confirmar Vínculo");
         c.Aviso("Vínculo financeiro salvo com sucesso!");
-        tela.WaitForAssertion(() => Assert.Contains("R$ 250,00", tela.Markup));
+        tela.WaitForAssertion(() => Assert.Contains("R$ 250,00", tela.Markup), CenarioProjetos.Espera);
         using var db = c.Fabrica.CreateDbContext();
         var associacao = db.AssociacoesTarefasPagar.Single();
         Assert.Equal((c.Tarefa("1.1"), 250m), (associacao.TarefaProjetoId, associacao.ValorAssociado));
@@ -206,7 +206,7 @@ public class ProjetosTelasTests : IAsyncLifetime
         c.Digitar(tela, "Descrição", "Caixa");
         c.Clicar(tela, "Salvar");
         c.Aviso("Unidade cadastrada com sucesso!");
-        tela.WaitForAssertion(() => Assert.Contains(tela.FindAll("tbody tr"), l => l.TextContent.Contains("Caixa")));
+        tela.WaitForAssertion(() => Assert.Contains(tela.FindAll("tbody tr"), l => l.TextContent.Contains("Caixa")), CenarioProjetos.Espera);
 
         // "m2" measures the project's tasks.
         tela.FindAll("tbody tr").First(l => l.QuerySelector("td")!.TextContent.Trim() == "m2").QuerySelector("button.mud-icon-button")!.Click();
@@ -225,6 +225,8 @@ public class ProjetosTelasTests : IAsyncLifetime
 internal sealed class CenarioProjetos : IAsyncDisposable
 {
     public static readonly DateTime Inicio = new(2026, 3, 2);
+    /// <summary>How long a wait for the page may take when the whole suite runs at once.</summary>
+    public static readonly TimeSpan Espera = TimeSpan.FromSeconds(5);
 
     public readonly BunitContext Ctx = new();
     public readonly IDbContextFactory<AppDbContext> Fabrica;
@@ -358,9 +360,9 @@ internal sealed class CenarioProjetos : IAsyncDisposable
 
     public void ClicarNoDialogo(string texto)
     {
-        Dialogos.WaitForAssertion(() => Assert.Contains(Dialogos.FindAll("button"), b => b.TextContent.Trim() == texto));
+        Dialogos.WaitForAssertion(() => Assert.Contains(Dialogos.FindAll("button"), b => b.TextContent.Trim() == texto), CenarioProjetos.Espera);
         Dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
     }
 
-    public void Aviso(string mensagem) => Avisos.WaitForAssertion(() => Assert.Contains(mensagem, Avisos.Markup));
+    public void Aviso(string mensagem) => Avisos.WaitForAssertion(() => Assert.Contains(mensagem, Avisos.Markup), CenarioProjetos.Espera);
 }
