@@ -31,9 +31,9 @@ public class ProjetosTelasTests : IAsyncLifetime
         c.Clicar(tela, "Novo Projeto");
         tela.WaitForAssertion(() => Assert.Contains("Novo Projeto", tela.Find("h5").TextContent), CenarioProjetos.Espera);
 
-        // Without a name the form does not submit.
+        // Without a name the form does not submit: it stays open and nothing is stored.
         c.Clicar(tela, "Salvar");
-        Assert.Contains("Nome do Projeto", tela.Markup);
+        Assert.Contains("Novo Projeto", tela.Find("h5").TextContent);
         using (var db = c.Fabrica.CreateDbContext()) Assert.Empty(db.Projetos);
 
         c.Digitar(tela, "Nome do Projeto", "Reforma da Sede");
