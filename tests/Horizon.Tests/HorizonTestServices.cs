@@ -52,3 +52,13 @@ public static class HorizonTestServices
     public static IDbContextFactory<AppDbContext> Fabrica(this IServiceProvider services) =>
         services.GetRequiredService<IDbContextFactory<AppDbContext>>();
 }
+
+internal static class EsperaDasTelas
+{
+    /// <summary>
+    /// Screens load their data asynchronously; with the whole suite running in parallel, bunit's
+    /// one-second default wait is too short, so every WaitFor* waits up to ten seconds.
+    /// </summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Definir() => Bunit.BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+}
