@@ -51,7 +51,7 @@ namespace Horizon.Domain.Entities.CartoesCredito
         public ContaBanco ContaBanco { get; set; }
 
         [Display(Name = "Observações")]
-        public string Observacoes { get; set; }
+        public string Observacoes { get; set; } = string.Empty;
 
         public bool Ativo { get; set; } = true;
 

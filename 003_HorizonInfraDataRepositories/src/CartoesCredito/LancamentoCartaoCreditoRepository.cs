@@ -150,6 +150,9 @@ namespace Horizon.Infra.Data.Repositories.CartoesCredito
                 context.Update(cartao);
             }
 
+            // The entry comes from a query that loaded its card; that copy would clash with the
+            // card tracked above, so only the keys are attached.
+            lancamento.CartaoCredito = null!;
             context.LancamentosCartaoCredito.Remove(lancamento);
             await context.SaveChangesAsync();
         }
