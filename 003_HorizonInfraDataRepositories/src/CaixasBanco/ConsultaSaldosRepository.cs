@@ -77,10 +77,10 @@ namespace Horizon.Infra.Data.Repositories.CaixasBanco
             var itens = new List<ItemConsultaSaldosDto>();
 
             // Datas de referência para cálculo (usando o dia exato da coluna Data no banco)
-            var dataInicioReferencia = filtro.DataReferencia.Date;
-            // The day window is (D 00:00, D+1 00:00]. For D = DataReferencia.Date, anything dated
-            // exactly at D 00:00 counts as prior balance, not as the day's movement.
-            var dataFimReferencia = dataInicioReferencia.AddDays(1);
+            // The day window is [D 00:00, D+1 00:00) for D = DataReferencia.Date: the bounds stop
+            // one tick short, so an entry dated D is the day's movement and one dated D+1 is left out.
+            var dataInicioReferencia = filtro.DataReferencia.Date.AddTicks(-1);
+            var dataFimReferencia = filtro.DataReferencia.Date.AddDays(1).AddTicks(-1);
 
             // 4. Iterar e calcular os saldos para cada conta filtrada
             foreach (var cb in contasBanco)
