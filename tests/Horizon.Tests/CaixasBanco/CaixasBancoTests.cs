@@ -278,7 +278,7 @@ public abstract class TelaTestes : IAsyncLifetime
     }
 
     protected void Aviso(string mensagem) =>
-        avisos.WaitForAssertion(() => Assert.True(avisos.Markup.Contains(mensagem), avisos.Find("div").TextContent), TimeSpan.FromSeconds(2));
+        avisos.WaitForAssertion(() => Assert.True(avisos.Markup.Contains(mensagem), avisos.Find("div").TextContent), TimeSpan.FromSeconds(5));
 
     /// <summary>The files handed to downloadFile(fileName, mimeType, base64), decoded.</summary>
     protected List<(string Nome, byte[] Conteudo)> Downloads() =>

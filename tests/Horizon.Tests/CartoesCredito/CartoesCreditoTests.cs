@@ -36,7 +36,8 @@ public class CartoesCreditoTests : TelaTestes
 
         Escolher(tela, "Instituição Financeira (Banco)", Ler(db => db.Bancos.First(b => b.Codigo == "001")).CodigoNome);
         Escolher(tela, "Titularidade Responsável", Ler(db => db.Titularidades.First(t => t.Nome == Titular)).CodigoDescricao);
-        Escolher(tela, "Conta Corrente Vinculada (Débito da Fatura)", Ler(db => db.ContasBanco.Include(c => c.Banco).Single()) is var c ? c.Banco!.Nome + " - " + c.AgenciaConta : "");
+        var conta = Ler(db => db.ContasBanco.Include(c => c.Banco).Single());
+        Escolher(tela, "Conta Corrente Vinculada (Débito da Fatura)", conta.Banco!.Nome + " - " + conta.AgenciaConta);
         Enviar(tela, "Salvar");
 
         Aviso("Cartão de crédito cadastrado com sucesso!");
