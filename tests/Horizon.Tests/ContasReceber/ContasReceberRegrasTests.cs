@@ -125,7 +125,7 @@ public class ContasReceberRegrasTests
 }
 
 /// <summary>Shared setup of the contas a receber tests: the seeded records they use, and a title saved as the screen saves it.</summary>
-internal static class ReceberCenario
+public static class ReceberCenario
 {
     public static readonly DateTime Emissao = new(2025, 3, 10);
 

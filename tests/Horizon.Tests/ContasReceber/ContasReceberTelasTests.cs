@@ -1,0 +1,89 @@
+using AngleSharp.Dom;
+using Bunit;
+using Horizon.Infra.Data;
+using Microsoft.AspNetCore.Components;
+using Microsoft.EntityFrameworkCore;
+using MudBlazor;
+
+namespace Horizon.Tests.ContasReceber;
+
+/// <summary>
+/// Issue #7, contas a receber: each screen used as a user would.
+/// </summary>
+public class ContasReceberTelasTests : ReceberPaginaTeste
+{
+}
+
+/// <summary>
+/// What the contas a receber screen and report tests share: the program's services on a seeded
+/// database with the holder's ABT-/CNC- accounts, MudBlazor's providers, and how a user fills a page.
+/// </summary>
+public abstract class ReceberPaginaTeste : IAsyncLifetime
+{
+    protected readonly BunitContext ctx = new();
+    protected readonly IDbContextFactory<AppDbContext> fabrica;
+    protected readonly ReceberCenario.Dados dados;
+    protected readonly IRenderedComponent<MudPopoverProvider> popovers;
+    protected readonly IRenderedComponent<MudDialogProvider> dialogos;
+    protected readonly IRenderedComponent<MudSnackbarProvider> avisos;
+
+    protected ReceberPaginaTeste()
+    {
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        HorizonTestServices.Registrar(ctx.Services);
+        fabrica = ctx.Services.Fabrica();
+        dados = ReceberCenario.Preparar(ctx.Services);
+        popovers = ctx.Render<MudPopoverProvider>();
+        dialogos = ctx.Render<MudDialogProvider>();
+        avisos = ctx.Render<MudSnackbarProvider>();
+    }
+
+    public Task InitializeAsync() => Task.CompletedTask;
+
+    // MudBlazor's services only dispose asynchronously.
+    public Task DisposeAsync() => ctx.DisposeAsync().AsTask();
+
+    private static string Rotulo(IElement campo) => campo.QuerySelector("label")?.TextContent.Trim() ?? "";
+
+    protected static IElement Campo<T>(IRenderedComponent<T> tela, string rotulo, int indice = 0) where T : IComponent =>
+        tela.FindAll(".mud-input-control").Where(c => Rotulo(c) == rotulo).ElementAt(indice);
+
+    protected static void Digitar<T>(IRenderedComponent<T> tela, string rotulo, string valor, int indice = 0) where T : IComponent
+    {
+        Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Change(valor);
+        Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Blur();
+    }
+
+    protected static void Clicar<T>(IRenderedComponent<T> tela, string texto, int indice = 0) where T : IComponent =>
+        tela.FindAll("button").Where(b => b.TextContent.Trim() == texto).ElementAt(indice).Click();
+
+    /// <summary>Opens the field's search (its magnifier) and picks the row whose description is given.</summary>
+    protected void Pesquisar<T>(IRenderedComponent<T> tela, string rotulo, string descricao, int indice = 0) where T : IComponent
+    {
+        tela.InvokeAsync(() => Campo(tela, rotulo, indice).QuerySelector(".mud-input-adornment button")!.Click());
+        bool Linha(IElement r) => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == descricao;
+        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("tbody tr"), Linha));
+        dialogos.InvokeAsync(() => dialogos.FindAll("tbody tr").First(Linha).QuerySelector("button")!.Click());
+    }
+
+    /// <summary>Opens a MudSelect and clicks the option with the given text.</summary>
+    protected void Escolher<T>(IRenderedComponent<T> tela, string rotulo, string opcao) where T : IComponent
+    {
+        Campo(tela, rotulo).QuerySelector(".mud-input-slot, input")!.MouseDown();
+        popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), i => i.TextContent.Trim() == opcao));
+        popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim() == opcao).Click();
+    }
+
+    protected void ClicarNoDialogo(string texto)
+    {
+        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("button"), b => b.TextContent.Trim() == texto));
+        dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+    }
+
+    protected void Aviso(string mensagem) => avisos.WaitForAssertion(() => Assert.Contains(mensagem, avisos.Markup));
+
+    /// <summary>The files handed to downloadFile(fileName, mimeType, base64), decoded.</summary>
+    protected List<(string Nome, byte[] Conteudo)> Downloads() =>
+        ctx.JSInterop.Invocations.Where(i => i.Identifier == "downloadFile")
+            .Select(i => ((string)i.Arguments[0]!, Convert.FromBase64String((string)i.Arguments[2]!))).ToList();
+}
