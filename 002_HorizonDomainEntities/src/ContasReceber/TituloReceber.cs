@@ -79,7 +79,7 @@ namespace Horizon.Domain.Entities.ContasReceber
         public int NumeroParcelas { get; set; } = 1;
 
         [MaxLength(240)]
-        public string Observacoes { get; set; }
+        public string Observacoes { get; set; } = string.Empty;
 
         public bool Ativo { get; set; } = true;
 

@@ -1,5 +1,6 @@
 using AngleSharp.Dom;
 using Bunit;
+using Horizon.Blazor.Components.Pages.ContasReceber;
 using Horizon.Infra.Data;
 using Microsoft.AspNetCore.Components;
 using Microsoft.EntityFrameworkCore;
@@ -12,6 +13,47 @@ namespace Horizon.Tests.ContasReceber;
 /// </summary>
 public class ContasReceberTelasTests : ReceberPaginaTeste
 {
+    [Fact]
+    public void Titulo_com_desconto_e_rateios_e_lancado_em_duas_parcelas()
+    {
+        var tela = ctx.Render<ContasReceberPage>();
+        Clicar(tela, "Novo Título");
+        tela.Find("form").Submit();
+        Aviso("Selecione o Documento, Cliente e Titularidade obrigatórios.");
+
+        Pesquisar(tela, "Documento", "Recibo");
+        Digitar(tela, "Nº Documento", "NF-777");
+        Pesquisar(tela, "Cliente", "Cliente Padrão");
+        Pesquisar(tela, "Titularidade", "Titular Padrão");
+        Digitar(tela, "Valor Bruto", "300");
+        Digitar(tela, "Nº de Parcelas", "2");
+        Clicar(tela, "Adicionar Retenção");
+        Escolher(tela, "Tipo", "Desconto Geral");
+        Pesquisar(tela, "Plano Financeiro", "Descontos");
+        Digitar(tela, "Valor (R$)", "50");
+        Clicar(tela, "Adicionar Rateio", 0);
+        Pesquisar(tela, "Plano Financeiro", "Venda de Produtos", indice: 1);
+        Digitar(tela, "Valor (R$)", "300", indice: 1);
+        Clicar(tela, "Adicionar Rateio", 1);
+        Pesquisar(tela, "Centro de Custo", "Centro de Custo Padrão");
+        Digitar(tela, "Valor (R$)", "300", indice: 2);
+        Assert.Contains($"- {50m:C2}", tela.Markup);
+        Assert.Contains(250m.ToString("C2"), tela.Markup);
+        tela.Find("form").Submit();
+
+        Aviso("Título criado e parcelas geradas!");
+        tela.WaitForAssertion(() => Assert.Contains("NF-777", tela.Find("tbody").TextContent));
+        Clicar(tela, "Parcelas");
+        tela.WaitForAssertion(() => Assert.Contains("Gerenciador de Parcelas - Título 000001", tela.Markup));
+        Assert.Equal(2, tela.FindAll("tbody tr").Count);
+        Assert.Contains("(OK)", tela.Markup);
+
+        using var db = fabrica.CreateDbContext();
+        var titulo = db.TitulosReceber.Include(t => t.Parcelas).Include(t => t.Retencoes).Single();
+        Assert.Equal((300m, 50m, 250m, "NF-777"), (titulo.ValorBruto, titulo.ValorDescontos, titulo.ValorLiquido, titulo.NumeroDocumento));
+        Assert.Equal(new[] { 125m, 125m }, titulo.Parcelas.OrderBy(p => p.NumeroParcela).Select(p => p.ValorParcela));
+        Assert.Equal("Desconto", Assert.Single(titulo.Retencoes).Tipo);
+    }
 }
 
 /// <summary>
