@@ -1,9 +1,12 @@
 using AngleSharp.Dom;
 using Bunit;
+using Horizon.Application.Services.ContasReceber;
 using Horizon.Blazor.Components.Pages.ContasReceber;
+using Horizon.Domain.Enuns;
 using Horizon.Infra.Data;
 using Microsoft.AspNetCore.Components;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 
 namespace Horizon.Tests.ContasReceber;
@@ -53,6 +56,62 @@ public class ContasReceberTelasTests : ReceberPaginaTeste
         Assert.Equal((300m, 50m, 250m, "NF-777"), (titulo.ValorBruto, titulo.ValorDescontos, titulo.ValorLiquido, titulo.NumeroDocumento));
         Assert.Equal(new[] { 125m, 125m }, titulo.Parcelas.OrderBy(p => p.NumeroParcela).Select(p => p.ValorParcela));
         Assert.Equal("Desconto", Assert.Single(titulo.Retencoes).Tipo);
+    }
+
+    [Fact]
+    public async Task Parcela_escolhida_e_recebida_na_conta_caixa_e_a_outra_fica_em_aberto()
+    {
+        await ReceberCenario.CriarTituloAsync(ctx.Services, dados, 250m, parcelas: 2);
+        var tela = ctx.Render<BaixaTituloReceberPage>();
+        Clicar(tela, "Consultar Parcelas");
+        tela.WaitForAssertion(() => Assert.Equal(2, tela.FindAll("tbody tr").Count));
+        tela.FindAll("tbody tr")[0].QuerySelector("input[type=checkbox]")!.Change(true);
+        tela.WaitForAssertion(() => Assert.Contains("3. Efetuar Baixa (1 selecionadas)", tela.Markup));
+
+        Clicar(tela, "Confirmar Baixa");
+        Aviso("Para efetuar um Recebimento, selecione a Conta de Origem (Caixa ou Banco).");
+        Escolher(tela, "Conta Origem", "Caixa: Conta Caixa");
+        Clicar(tela, "Confirmar Baixa");
+
+        Aviso("Baixa(s) processada(s) com sucesso!");
+        tela.WaitForAssertion(() => Assert.Single(tela.FindAll("tbody tr")));
+        Assert.Contains("2 / 2", tela.Find("tbody tr").TextContent);
+        Assert.Equal(125m, ReceberCenario.Saldo(ctx.Services, dados.Caixa));
+        using var db = fabrica.CreateDbContext();
+        Assert.Equal(("Recebimento", 125m), (db.BaixasTitulosReceber.Single().TipoBaixa, db.BaixasTitulosReceber.Single().ValorLiquido));
+    }
+
+    [Fact]
+    public async Task Consulta_encontra_as_parcelas_do_cliente_e_a_baixa_excluida_reabre_a_parcela()
+    {
+        var titulo = await ReceberCenario.CriarTituloAsync(ctx.Services, dados, 250m, parcelas: 2);
+        var parcela = (await ctx.Services.GetRequiredService<ContasReceberService>().ObterParcelasPorTituloAsync(titulo.Id))[0];
+        await ctx.Services.GetRequiredService<BaixaTituloReceberService>()
+            .EfetuarBaixaAsync(new([parcela.Id], TipoBaixaReceber.Recebimento, ReceberCenario.Emissao, dados.Caixa, null, ""));
+
+        var tela = ctx.Render<ConsultaTituloReceberPage>();
+        Digitar(tela, "Número do Título", "999");
+        Clicar(tela, "Realizar Consulta");
+        tela.WaitForAssertion(() => Assert.Contains("Nenhum registo atende aos critérios informados.", tela.Markup));
+
+        Digitar(tela, "Número do Título", "");
+        Pesquisar(tela, "Cliente", "Cliente Padrão");
+        Clicar(tela, "Realizar Consulta");
+        tela.WaitForAssertion(() => Assert.Equal(2, tela.FindAll("tbody tr").Count));
+        IElement Parcela(string numero) => tela.FindAll("tbody tr").Single(r => r.Children[2].TextContent.Trim() == numero);
+        Assert.Contains("Quitada", Parcela("1 / 2").TextContent);
+        Assert.Contains("Aberto", Parcela("2 / 2").TextContent);
+
+        Parcela("1 / 2").QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Baixas").Click();
+        dialogos.WaitForAssertion(() => Assert.Contains("R$ 125,00", dialogos.Markup.Replace('\u00a0', ' ')));
+        dialogos.Find("tbody tr button.mud-icon-button").Click();
+        ClicarNoDialogo("Sim, Excluir");
+
+        Aviso("Baixa excluída e valores estornados com sucesso!");
+        tela.WaitForAssertion(() => Assert.All(tela.FindAll("tbody tr"), r => Assert.Contains("Aberto", r.TextContent)));
+        Assert.Equal(0m, ReceberCenario.Saldo(ctx.Services, dados.Caixa));
+        using var db = fabrica.CreateDbContext();
+        Assert.Empty(db.BaixasTitulosReceber);
     }
 }
 
