@@ -113,6 +113,67 @@ public class ContasReceberTelasTests : ReceberPaginaTeste
         using var db = fabrica.CreateDbContext();
         Assert.Empty(db.BaixasTitulosReceber);
     }
+
+    [Fact]
+    public async Task Credito_de_adiantamento_e_abatido_num_titulo_novo_e_o_saldo_baixa()
+    {
+        var titulo = await ReceberCenario.CriarTituloAsync(ctx.Services, dados, 200m);
+        var parcela = (await ctx.Services.GetRequiredService<ContasReceberService>().ObterParcelasPorTituloAsync(titulo.Id)).Single();
+        await ctx.Services.GetRequiredService<BaixaTituloReceberService>()
+            .EfetuarBaixaAsync(new([parcela.Id], TipoBaixaReceber.Adiantamento, ReceberCenario.Emissao, dados.Caixa, null, ""));
+
+        var tela = ctx.Render<AbatimentoContasReceberPage>();
+        Pesquisar(tela, "Cliente (Origem do Adiantamento)", "Cliente Padrão");
+        Clicar(tela, "Consultar Créditos");
+        tela.WaitForAssertion(() => Assert.Contains("R$ 200,00", Texto(tela.Find("tbody tr"))));
+        Clicar(tela, "Utilizar Crédito");
+        tela.WaitForAssertion(() => Assert.Contains("Lançar Título a Receber (Consumo de Adiantamento)", tela.Markup));
+
+        Digitar(tela, "Nº Doc", "NF-ABT");
+        tela.Find("form").Submit();
+        Aviso("Selecione o Cliente de Destino para este abatimento.");
+        Pesquisar(tela, "Cliente (Destino do Abatimento)", "Cliente Padrão");
+        Pesquisar(tela, "Documento (Tipo)", "Recibo");
+        Digitar(tela, "Valor a Abater (R$)", "80");
+        tela.Find("form").Submit();
+
+        Aviso("Título gerado e crédito consumido com sucesso!");
+        tela.WaitForAssertion(() => Assert.Contains("R$ 120,00", Texto(tela.Find("tbody tr"))));
+        using var db = fabrica.CreateDbContext();
+        var gerado = db.TitulosReceber.Include(t => t.Parcelas).Single(t => t.NumeroDocumento == "NF-ABT");
+        Assert.Equal((80m, true), (gerado.ValorLiquido, gerado.Parcelas.Single().Quitada));
+        Assert.Equal(120m, db.ClientesAdiantados.Single().ValorCredito);
+    }
+
+    [Fact]
+    public async Task Acrescimo_e_desconto_lancados_na_parcela_mudam_o_liquido_atual()
+    {
+        await ReceberCenario.CriarTituloAsync(ctx.Services, dados, 100m);
+        var tela = ctx.Render<AcrescimosDescontosReceberPage>();
+        Clicar(tela, "Consultar");
+        tela.WaitForAssertion(() => Assert.Contains("000001", tela.Find("tbody tr").TextContent));
+        Clicar(tela, "Editar");
+        tela.WaitForAssertion(() => Assert.Contains("Registrar Lançamento", tela.Markup));
+
+        Clicar(tela, "Registrar Lançamento");
+        Aviso("Informe um valor de acréscimo ou de desconto.");
+        Pesquisar(tela, "Plano Financeiro do Acréscimo", "Juros Mora");
+        Digitar(tela, "Valor do Acréscimo (R$)", "10");
+        Clicar(tela, "Registrar Lançamento");
+        Aviso("Lançamento registrado com sucesso!");
+        Pesquisar(tela, "Plano Financeiro do Desconto", "Descontos");
+        Digitar(tela, "Valor do Desconto (R$)", "30");
+        Clicar(tela, "Registrar Lançamento");
+
+        tela.WaitForAssertion(() => Assert.Equal(2, tela.FindAll("tbody tr").Count));
+        Assert.EndsWith("110,00", Texto(tela.FindAll("tbody tr")[0].Children[5]));
+        Assert.EndsWith("80,00", Texto(tela.FindAll("tbody tr")[1].Children[5]));
+        Clicar(tela, "Voltar");
+        tela.WaitForAssertion(() => Assert.Contains("80,00", tela.Find("tbody tr").TextContent));
+        using var db = fabrica.CreateDbContext();
+        var parcela = db.ParcelasTitulosReceber.Single();
+        Assert.Equal((10m, 30m, 80m), (parcela.ValorAcrescimoIncremental, parcela.ValorDescontoIncremental, parcela.ValorLiquidoAtual));
+    }
 }
 
 /// <summary>
@@ -180,6 +241,8 @@ public abstract class ReceberPaginaTeste : IAsyncLifetime
         dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("button"), b => b.TextContent.Trim() == texto));
         dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
     }
+
+    protected static string Texto(IElement elemento) => elemento.TextContent.Replace('\u00a0', ' ').Trim();
 
     protected void Aviso(string mensagem) => avisos.WaitForAssertion(() => Assert.Contains(mensagem, avisos.Markup));
 
