@@ -174,6 +174,30 @@ public class ContasReceberTelasTests : ReceberPaginaTeste
         var parcela = db.ParcelasTitulosReceber.Single();
         Assert.Equal((10m, 30m, 80m), (parcela.ValorAcrescimoIncremental, parcela.ValorDescontoIncremental, parcela.ValorLiquidoAtual));
     }
+
+    [Fact]
+    public async Task Forma_de_recebimento_associada_a_parcela_deixa_a_de_pendente()
+    {
+        await ReceberCenario.CriarTituloAsync(ctx.Services, dados, 150m);
+        var tela = ctx.Render<AssociacaoFormaRecebimentoPage>();
+        Clicar(tela, "Consultar");
+        tela.WaitForAssertion(() => Assert.Contains("Pendente", tela.Find("tbody tr").TextContent));
+        Clicar(tela, "Associar");
+        tela.WaitForAssertion(() => Assert.Contains("Salvar Forma de Recebimento", tela.Markup));
+
+        // PIX is offered first, and the client has no key to fill in.
+        Clicar(tela, "Salvar Forma de Recebimento");
+        Aviso("Informe a chave PIX.");
+        Escolher(tela, "Forma de Recebimento", "Dinheiro");
+        Clicar(tela, "Salvar Forma de Recebimento");
+
+        Aviso("Forma de recebimento salva com sucesso!");
+        tela.WaitForAssertion(() => Assert.Contains("Associada", tela.Find("tbody tr").TextContent));
+        Assert.Contains("Dinheiro", tela.Find("tbody tr").TextContent);
+        using var db = fabrica.CreateDbContext();
+        var forma = db.FormasRecebimentoParcelasReceber.Single();
+        Assert.Equal((TipoForma.Dinheiro, 150m, 100m), (forma.Tipo, forma.Valor, forma.Percentual));
+    }
 }
 
 /// <summary>
