@@ -1,4 +1,6 @@
 using Horizon.Application.DTOs.ContasReceber;
+using Horizon.Application.DTOs.FormasPagamentoRecebimento;
+using Horizon.Application.Interfaces.Repositories.FormasPagamentoRecebimento;
 using Horizon.Application.Services.ContasReceber;
 using Horizon.Domain.Entities.ContasReceber;
 using Horizon.Domain.Entities.Essenciais;
@@ -121,6 +123,40 @@ public class ContasReceberRegrasTests
         Assert.All(gerados.SelectMany(t => t.Parcelas), p => Assert.True(p.Quitada));
         Assert.Equal(new[] { 30m, 70m }, db.BaixasTitulosReceber.Where(b => b.TipoBaixa == "Abatimento").OrderBy(b => b.Id).Select(b => b.ValorLiquido));
         Assert.Equal(-200m, ReceberCenario.Saldo(services, dados.Abt));
+    }
+
+    [Fact]
+    public async Task Formas_de_recebimento_repartem_o_liquido_atual_da_parcela_e_filtram_a_baixa()
+    {
+        using var services = HorizonTestServices.Criar();
+        var formas = services.GetRequiredService<IFormaPagamentoRecebimentoRepository>();
+        var baixas = services.GetRequiredService<BaixaTituloReceberService>();
+        var dados = ReceberCenario.Preparar(services);
+        var titulo = await ReceberCenario.CriarTituloAsync(services, dados, 100m);
+        var parcela = Assert.Single(await services.GetRequiredService<ContasReceberService>().ObterParcelasPorTituloAsync(titulo.Id));
+        await services.GetRequiredService<AcrescimoDescontoReceberService>().SalvarEvolucaoAsync(
+            new() { ParcelaTituloReceberId = parcela.Id, DataRegistro = Emissao, ValorAcrescimo = 10m, PlanoFinanceiroAcrescimoId = dados.PlanoJuros });
+        FormaPagamentoRecebimentoRateioCommand Pix(decimal valor) => new() { Tipo = TipoForma.Pix, Valor = valor, ChavePix = "cliente@pix" };
+        FormaPagamentoRecebimentoRateioCommand Boleto(decimal valor) => new() { Tipo = TipoForma.Boleto, Valor = valor, NumeroBoleto = "123" };
+        Task<List<ParcelaTituloReceber>> Abertas(TipoForma? forma, bool semForma = false) =>
+            baixas.BuscarParcelasAbertasAsync(null, null, null, null, null, null, forma, semForma);
+
+        // The split must add up to the net value with the addition (110), not to the original 100.
+        var curta = await formas.SalvarRateioRecebimentoAsync(parcela.Id, [Pix(60m), Boleto(40m)]);
+        Assert.Equal($"A soma ({100m:C2}) deve ser igual ao valor líquido da parcela ({110m:C2}).", curta.Erro);
+        Assert.Equal("Informe a chave PIX.", (await formas.SalvarRateioRecebimentoAsync(parcela.Id, [Pix(110m) with { ChavePix = " " }])).Erro);
+        Assert.Single(await Abertas(null, semForma: true));
+
+        Assert.True((await formas.SalvarRateioRecebimentoAsync(parcela.Id, [Pix(70m), Boleto(40m)])).Sucesso);
+        Assert.Equal(new[] { 70m, 40m }, (await formas.ObterRateiosRecebimentoPorParcelaAsync(parcela.Id)).OrderBy(f => f.Tipo).Select(f => f.Valor));
+        Assert.Single(await Abertas(TipoForma.Boleto));
+        Assert.Empty(await Abertas(TipoForma.Dinheiro));
+        Assert.Empty(await Abertas(null, semForma: true));
+
+        // Saving again replaces the whole split.
+        Assert.True((await formas.SalvarRateioRecebimentoAsync(parcela.Id, [new() { Tipo = TipoForma.Dinheiro, Valor = 110m }])).Sucesso);
+        Assert.Equal(TipoForma.Dinheiro, Assert.Single(await formas.ObterRateiosRecebimentoPorParcelaAsync(parcela.Id)).Tipo);
+        Assert.Empty(await Abertas(TipoForma.Boleto));
     }
 }
 
