@@ -240,35 +240,50 @@ public abstract class ReceberPaginaTeste : IAsyncLifetime
         Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Blur();
     }
 
+    private static readonly TimeSpan Espera = TimeSpan.FromSeconds(5);
+
+    /// <summary>
+    /// Finds and clicks again when a render replaced the element between the two (the page's lists
+    /// load asynchronously after the first render). A click on a table row's button also bubbles to
+    /// the row, which the click may already have removed: bunit raises that at the next step.
+    /// </summary>
+    protected static void Tentar(Action clique)
+    {
+        for (var i = 0; ; i++)
+            try { clique(); return; }
+            catch (Bunit.Rendering.UnknownEventHandlerIdException) when (i < 5) { }
+    }
+
     protected static void Clicar<T>(IRenderedComponent<T> tela, string texto, int indice = 0) where T : IComponent =>
-        tela.FindAll("button").Where(b => b.TextContent.Trim() == texto).ElementAt(indice).Click();
+        Tentar(() => tela.FindAll("button").Where(b => b.TextContent.Trim() == texto).ElementAt(indice).Click());
 
     /// <summary>Opens the field's search (its magnifier) and picks the row whose description is given.</summary>
     protected void Pesquisar<T>(IRenderedComponent<T> tela, string rotulo, string descricao, int indice = 0) where T : IComponent
     {
-        tela.InvokeAsync(() => Campo(tela, rotulo, indice).QuerySelector(".mud-input-adornment button")!.Click());
+        Tentar(() => Campo(tela, rotulo, indice).QuerySelector(".mud-input-adornment button")!.Click());
         bool Linha(IElement r) => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == descricao;
-        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("tbody tr"), Linha));
-        dialogos.InvokeAsync(() => dialogos.FindAll("tbody tr").First(Linha).QuerySelector("button")!.Click());
+        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("tbody tr"), Linha), Espera);
+        Tentar(() => dialogos.FindAll("tbody tr").First(Linha).QuerySelector("button")!.Click());
+        Tentar(() => dialogos.WaitForAssertion(() => Assert.DoesNotContain(dialogos.FindAll("tbody tr"), Linha), Espera));
     }
 
     /// <summary>Opens a MudSelect and clicks the option with the given text.</summary>
     protected void Escolher<T>(IRenderedComponent<T> tela, string rotulo, string opcao) where T : IComponent
     {
-        Campo(tela, rotulo).QuerySelector(".mud-input-slot, input")!.MouseDown();
-        popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), i => i.TextContent.Trim() == opcao));
-        popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim() == opcao).Click();
+        Tentar(() => Campo(tela, rotulo).QuerySelector(".mud-input-slot, input")!.MouseDown());
+        popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), i => i.TextContent.Trim() == opcao), Espera);
+        Tentar(() => popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim() == opcao).Click());
     }
 
     protected void ClicarNoDialogo(string texto)
     {
-        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("button"), b => b.TextContent.Trim() == texto));
-        dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("button"), b => b.TextContent.Trim() == texto), Espera);
+        Tentar(() => dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
     }
 
     protected static string Texto(IElement elemento) => elemento.TextContent.Replace('\u00a0', ' ').Trim();
 
-    protected void Aviso(string mensagem) => avisos.WaitForAssertion(() => Assert.Contains(mensagem, avisos.Markup));
+    protected void Aviso(string mensagem) => Tentar(() => avisos.WaitForAssertion(() => Assert.Contains(mensagem, avisos.Markup), Espera));
 
     /// <summary>The files handed to downloadFile(fileName, mimeType, base64), decoded.</summary>
     protected List<(string Nome, byte[] Conteudo)> Downloads() =>
