@@ -75,7 +75,7 @@ namespace Horizon.Domain.Entities.ContasPagar
         public int NumeroParcelas { get; set; } = 1;
 
         [MaxLength(240)]
-        public string Observacoes { get; set; }
+        public string Observacoes { get; set; } = string.Empty;
 
         public bool Ativo { get; set; } = true;
 

@@ -1,0 +1,177 @@
+using AngleSharp.Dom;
+using Bunit;
+using Horizon.Application.DTOs.ContasPagar;
+using Horizon.Application.Services.ContasPagar;
+using Horizon.Blazor.Components.Pages.ContasPagar;
+using Horizon.Domain.Entities.ContasPagar;
+using Horizon.Domain.Entities.Essenciais;
+using Horizon.Domain.Enuns;
+using Horizon.Infra.Data;
+using Microsoft.AspNetCore.Components;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
+
+namespace Horizon.Tests.ContasPagar;
+
+/// <summary>
+/// Issue #7: the contas a pagar screens, used as a user would. Each test starts from a seeded
+/// database with a second supplier and the holder's "ABT-" cash account beside the seeded ones.
+/// </summary>
+public class ContasPagarTelasTests : ContasPagarCenario
+{
+    [Fact]
+    public void Titulo_e_lancado_com_rateios_e_gera_as_parcelas()
+    {
+        var tela = ctx.Render<ContasPagarPage>();
+        Clicar(tela, "Novo Título");
+        Digitar(tela, "Nº Documento", "NF-300");
+        Digitar(tela, "Valor Bruto", "300");
+        Digitar(tela, "Nº de Parcelas", "3");
+        Clicar(tela, "Salvar e Gerar Parcelas");
+        Aviso("Selecione o Documento, Credor e Titularidade obrigatórios.");
+
+        Pesquisar(tela, "Documento", "Recibo");
+        Pesquisar(tela, "Credor", CredorPadrao);
+        Pesquisar(tela, "Titularidade", Titular);
+        tela.FindAll("button").Where(b => b.TextContent.Trim() == "Adicionar Rateio").ElementAt(0).Click();
+        Pesquisar(tela, "Plano Financeiro", "Aluguel");
+        Digitar(tela, "Valor (R$)", "300", indice: 0);
+        tela.FindAll("button").Where(b => b.TextContent.Trim() == "Adicionar Rateio").ElementAt(1).Click();
+        Pesquisar(tela, "Centro de Custo", "Centro de Custo Padrão");
+        Digitar(tela, "Valor (R$)", "300", indice: 1);
+        Clicar(tela, "Salvar e Gerar Parcelas");
+
+        Aviso("Título criado e parcelas geradas!");
+        tela.WaitForAssertion(() => Assert.Contains("NF-300", tela.Find("tbody").TextContent));
+        Assert.Contains(CredorPadrao, tela.Find("tbody tr").TextContent);
+        Assert.Contains("R$ 300,00", tela.Find("tbody tr").TextContent);
+
+        Clicar(tela, "Parcelas");
+        tela.WaitForAssertion(() => Assert.Equal(3, tela.FindAll("tbody tr").Count(r => r.TextContent.Contains("Em Aberto"))));
+        using var db = fabrica.CreateDbContext();
+        var titulo = db.TitulosPagar.Include(t => t.Parcelas).Include(t => t.RateiosPlanos).Include(t => t.RateiosCentrosCusto).Single();
+        Assert.Equal(new[] { 100m, 100m, 100m }, titulo.Parcelas.OrderBy(p => p.NumeroParcela).Select(p => p.ValorParcela));
+        Assert.Equal(300m, Assert.Single(titulo.RateiosPlanos).Valor);
+        Assert.Equal(300m, Assert.Single(titulo.RateiosCentrosCusto).Valor);
+    }
+}
+
+/// <summary>
+/// What the contas a pagar tests share: the services as the starts build them, MudBlazor's
+/// providers, the seeded records they pick and the ways a user fills the screens.
+/// </summary>
+public abstract class ContasPagarCenario : IAsyncLifetime
+{
+    protected const string Titular = "Titular Padrão";
+    protected const string CredorPadrao = "Credor Padrão";
+    protected const string CredorSecundario = "Credor Secundário";
+    protected static readonly DateTime Dia = new(2030, 3, 10);
+
+    protected readonly BunitContext ctx = new();
+    protected readonly IDbContextFactory<AppDbContext> fabrica;
+    protected readonly IRenderedComponent<MudDialogProvider> dialogos;
+    protected readonly IRenderedComponent<MudSnackbarProvider> avisos;
+    protected readonly IRenderedComponent<MudPopoverProvider> popovers;
+    protected readonly int titular, documento, plano, centro, caixa, credorPadrao, credorSecundario;
+
+    protected ContasPagarCenario()
+    {
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        HorizonTestServices.Registrar(ctx.Services);
+        fabrica = ctx.Services.Fabrica();
+        using (var db = fabrica.CreateDbContext())
+        {
+            titular = db.Titularidades.First(t => t.Nome == Titular).Id;
+            var modelo = db.Credores.AsNoTracking().First(c => c.Nome == CredorPadrao);
+            modelo.Id = 0; modelo.Codigo = "0002"; modelo.Nome = modelo.NomeFantasia = CredorSecundario; modelo.CpfCnpj = "11.111.111/0001-11";
+            db.Credores.Add(modelo);
+            db.ContasCaixas.Add(new ContaCaixa { TitularidadeId = titular, NumeroConta = "ABT-1", NomeConta = "Adiantamentos", DataInicializacao = Dia, Ativo = true });
+            db.SaveChanges();
+            credorPadrao = db.Credores.First(c => c.Nome == CredorPadrao).Id;
+            credorSecundario = modelo.Id;
+            documento = db.Documentos.First(d => d.Nome == "Recibo").Id;
+            plano = db.PlanosFinanceiros.First(p => p.Codigo == "2.2.03").Id;
+            centro = db.CentroCustos.First().Id;
+            caixa = db.ContasCaixas.First(c => c.NumeroConta == "0001").Id;
+        }
+        popovers = ctx.Render<MudPopoverProvider>();
+        dialogos = ctx.Render<MudDialogProvider>();
+        avisos = ctx.Render<MudSnackbarProvider>();
+    }
+
+    public Task InitializeAsync() => Task.CompletedTask;
+
+    // MudBlazor's services only dispose asynchronously.
+    public Task DisposeAsync() => ctx.DisposeAsync().AsTask();
+
+    protected T Servico<T>() where T : notnull => ctx.Services.GetRequiredService<T>();
+
+    /// <summary>A title of the seeded holder and document, all on one plan and cost centre; returns its parcels' ids.</summary>
+    protected async Task<List<int>> CriarTitulo(string numeroDocumento, decimal valor, int parcelas = 1, int? credor = null)
+    {
+        var titulo = new TituloPagar
+        {
+            Codigo = await Servico<ContasPagarService>().GerarProximoCodigoAsync(),
+            CredorId = credor ?? credorPadrao, TitularidadeId = titular, DocumentoId = documento,
+            NumeroDocumento = numeroDocumento, DataEmissao = Dia, DataPrimeiroVencimento = Dia,
+            ValorBruto = valor, NumeroParcelas = parcelas, Observacoes = "",
+            RateiosPlanos = { new RateioPlanoPagar { PlanoFinanceiroId = plano, Percentual = 100m, Valor = valor } },
+            RateiosCentrosCusto = { new RateioCentroCustoPagar { CentroCustoId = centro, Percentual = 100m, Valor = valor } }
+        };
+        await Servico<ContasPagarService>().SalvarComParcelasAsync(titulo);
+        return (await Servico<ContasPagarService>().ObterParcelasPorTituloAsync(titulo.Id)).Select(p => p.Id).ToList();
+    }
+
+    protected Task Baixar(int parcela, TipoBaixaPagar tipo = TipoBaixaPagar.Pagamento, DateTime? data = null) =>
+        Servico<BaixaTituloPagarService>().EfetuarBaixaAsync(new EfetuarBaixaPagarCommand([parcela], tipo, data ?? Dia, caixa, null, "Teste"));
+
+    protected decimal Saldo(string numeroConta)
+    {
+        using var db = fabrica.CreateDbContext();
+        return db.ContasCaixas.Single(c => c.NumeroConta == numeroConta).SaldoAtual;
+    }
+
+    // ------------------------------------------------------------------
+    // Como o utilizador preenche os ecrãs
+    // ------------------------------------------------------------------
+
+    private static string Rotulo(IElement campo) => campo.QuerySelector("label")?.TextContent.Trim() ?? "";
+
+    protected static IElement Campo<T>(IRenderedComponent<T> tela, string rotulo, int indice = 0) where T : IComponent =>
+        tela.FindAll(".mud-input-control").Where(c => Rotulo(c) == rotulo).ElementAt(indice);
+
+    protected static void Digitar<T>(IRenderedComponent<T> tela, string rotulo, string valor, int indice = 0) where T : IComponent
+    {
+        Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Change(valor);
+        Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Blur();
+    }
+
+    protected static void Clicar<T>(IRenderedComponent<T> tela, string texto) where T : IComponent =>
+        tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+
+    /// <summary>Opens the field's search (its magnifier) and picks the row whose description is given.</summary>
+    protected void Pesquisar<T>(IRenderedComponent<T> tela, string rotulo, string descricao) where T : IComponent
+    {
+        Campo(tela, rotulo).QuerySelector(".mud-input-adornment button")!.Click();
+        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("tbody tr"), r => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == descricao));
+        dialogos.FindAll("tbody tr").First(r => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == descricao)
+            .QuerySelector("button")!.Click();
+    }
+
+    /// <summary>Opens the select and clicks the option whose text starts with the given one.</summary>
+    protected void Escolher<T>(IRenderedComponent<T> tela, string rotulo, string opcao) where T : IComponent
+    {
+        Campo(tela, rotulo).QuerySelector(".mud-select-input, .mud-input-slot")!.MouseDown();
+        popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), i => i.TextContent.Trim().StartsWith(opcao)));
+        popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim().StartsWith(opcao)).Click();
+    }
+
+    protected void ClicarNoDialogo(string texto)
+    {
+        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("button"), b => b.TextContent.Trim() == texto));
+        dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+    }
+
+    protected void Aviso(string mensagem) => avisos.WaitForAssertion(() => Assert.Contains(mensagem, avisos.Markup));
+}
