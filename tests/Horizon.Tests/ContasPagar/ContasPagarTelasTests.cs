@@ -55,6 +55,126 @@ public class ContasPagarTelasTests : ContasPagarCenario
         Assert.Equal(300m, Assert.Single(titulo.RateiosPlanos).Valor);
         Assert.Equal(300m, Assert.Single(titulo.RateiosCentrosCusto).Valor);
     }
+
+    [Fact]
+    public async Task Parcela_selecionada_e_paga_pela_conta_escolhida()
+    {
+        var parcelas = await CriarTitulo("NF-200", 200m, parcelas: 2);
+        var tela = ctx.Render<BaixaTituloPagarPage>();
+        Clicar(tela, "Consultar Parcelas");
+        tela.WaitForAssertion(() => Assert.Equal(2, tela.FindAll("tbody tr").Count));
+        tela.FindAll("tbody tr")[0].QuerySelector("input[type=checkbox]")!.Change(true);
+        tela.WaitForAssertion(() => Assert.Contains("3. Efetuar Baixa (1 selecionadas)", tela.Markup));
+        Assert.Contains("Total Selecionado: R$ 100,00", Texto(tela));
+
+        Clicar(tela, "Confirmar Baixa");
+        Aviso("Para efetuar um Pagamento, selecione a Conta de Origem (Caixa ou Banco).");
+
+        Escolher(tela, "Conta Origem", "Caixa: Conta Caixa");
+        Clicar(tela, "Confirmar Baixa");
+        Aviso("Baixa(s) processada(s) com sucesso!");
+        tela.WaitForAssertion(() => Assert.Single(tela.FindAll("tbody tr")));
+        Assert.Contains("2 / 2", tela.Find("tbody tr").TextContent);
+
+        using var db = fabrica.CreateDbContext();
+        Assert.True(db.ParcelasTitulosPagar.Single(p => p.Id == parcelas[0]).Quitada);
+        Assert.False(db.ParcelasTitulosPagar.Single(p => p.Id == parcelas[1]).Quitada);
+        var baixa = db.BaixasTitulosPagar.Single();
+        Assert.Equal(("Pagamento", 100m, caixa), (baixa.TipoBaixa, baixa.ValorLiquido, baixa.ContaCaixaId!.Value));
+        Assert.Equal(-100m, Saldo("0001"));
+    }
+
+    [Fact]
+    public async Task Consulta_mostra_as_baixas_e_a_exclusao_reabre_a_parcela()
+    {
+        var parcelas = await CriarTitulo("NF-150", 150m);
+        await Baixar(parcelas[0]);
+        var tela = ctx.Render<ConsultaTituloPagarPage>();
+        Digitar(tela, "Número do Título", "000001");
+        Clicar(tela, "Realizar Consulta");
+        tela.WaitForAssertion(() => Assert.Contains("Quitada", tela.Find("tbody tr").TextContent));
+        Assert.Contains("R$ 150,00", tela.Find("tbody tr").TextContent);
+
+        // A baixa already reconciled is refused with the repository's message.
+        int baixa;
+        using (var db = fabrica.CreateDbContext())
+        {
+            baixa = db.BaixasTitulosPagar.Single().Id;
+            db.LancamentosConciliados.Add(new Horizon.Domain.Entities.CaixasBanco.LancamentoConciliado { Origem = OrigemLancamento.BaixaTituloPagar, OrigemId = baixa, DataMovimentacao = Dia, ContaCaixaId = caixa });
+            db.SaveChanges();
+        }
+        Clicar(tela, "Baixas");
+        dialogos.WaitForAssertion(() => Assert.Contains("Auditoria de Baixas - Título 000001", dialogos.Markup));
+        Assert.Contains("CAIXA: Conta Caixa", dialogos.Markup);
+        dialogos.Find("tbody tr button.mud-icon-button").Click();
+        ClicarNoDialogo("Sim, Excluir");
+        Aviso("Não é possível excluir esta baixa porque ela já possui uma conciliação bancária/caixa registrada.");
+
+        using (var db = fabrica.CreateDbContext()) { db.LancamentosConciliados.RemoveRange(db.LancamentosConciliados); db.SaveChanges(); }
+        dialogos.Find("tbody tr button.mud-icon-button").Click();
+        ClicarNoDialogo("Sim, Excluir");
+        Aviso("Baixa excluída e valores estornados com sucesso!");
+        tela.WaitForAssertion(() => Assert.Contains("Aberto", tela.Find("tbody tr").TextContent));
+        using (var db = fabrica.CreateDbContext())
+        {
+            Assert.Empty(db.BaixasTitulosPagar);
+            Assert.False(db.ParcelasTitulosPagar.Single().Quitada);
+        }
+        Assert.Equal(0m, Saldo("0001"));
+    }
+
+    [Fact]
+    public async Task Credito_de_adiantamento_e_abatido_num_titulo_novo()
+    {
+        var parcelas = await CriarTitulo("ADI-1", 500m);
+        await Baixar(parcelas[0], TipoBaixaPagar.Adiantamento);
+        var tela = ctx.Render<AbatimentoContasPagarPage>();
+        tela.WaitForAssertion(() => Assert.Contains("R$ 500,00", tela.Find("tbody tr").TextContent));
+        Clicar(tela, "Utilizar Crédito");
+        Digitar(tela, "Nº Doc", "AB-1");
+        Digitar(tela, "Valor a Abater (R$)", "200");
+        Clicar(tela, "Gerar Título e Abater");
+        Aviso("Selecione o Credor de Destino para este abatimento.");
+
+        Pesquisar(tela, "Credor (Destino do Abatimento)", CredorPadrao);
+        Pesquisar(tela, "Documento (Tipo)", "Recibo");
+        Clicar(tela, "Gerar Título e Abater");
+        Aviso("Título gerado e crédito consumido com sucesso!");
+        tela.WaitForAssertion(() => Assert.Contains("R$ 300,00", tela.Find("tbody tr").TextContent));
+
+        using var db = fabrica.CreateDbContext();
+        Assert.Equal(300m, db.CredoresAdiantados.Single().ValorCredito);
+        var gerado = db.TitulosPagar.Include(t => t.Parcelas).ThenInclude(p => p.Baixas).Single(t => t.NumeroDocumento == "AB-1");
+        var baixa = Assert.Single(Assert.Single(gerado.Parcelas).Baixas);
+        Assert.Equal(("Abatimento", 200m), (baixa.TipoBaixa, baixa.ValorLiquido));
+        Assert.Equal(300m, Saldo("ABT-1"));
+    }
+
+    [Fact]
+    public async Task Acrescimo_e_desconto_mudam_o_liquido_da_parcela()
+    {
+        await CriarTitulo("NF-1000", 1000m);
+        var tela = ctx.Render<AcrescimosDescontosPagarPage>();
+        tela.WaitForAssertion(() => Assert.Contains("1.000,00", tela.Find("tbody tr").TextContent));
+        Clicar(tela, "Editar");
+        Digitar(tela, "Valor do Acréscimo (R$)", "50");
+        Clicar(tela, "Registrar Lançamento");
+        Aviso("Informe o plano financeiro do acréscimo.");
+
+        Pesquisar(tela, "Plano Financeiro do Acréscimo", "Juros Mora");
+        Pesquisar(tela, "Plano Financeiro do Desconto", "Descontos Obtidos");
+        Digitar(tela, "Valor do Desconto (R$)", "20");
+        Clicar(tela, "Registrar Lançamento");
+        Aviso("Lançamento registrado com sucesso!");
+        tela.WaitForAssertion(() => Assert.Contains("R$ 1.030,00", tela.Markup));
+        Assert.Contains("1.030,00", tela.Find("tbody tr").TextContent);
+
+        Clicar(tela, "Voltar");
+        tela.WaitForAssertion(() => Assert.Contains("1.030,00", tela.Find("tbody tr").TextContent));
+        using var db = fabrica.CreateDbContext();
+        var parcela = db.ParcelasTitulosPagar.Single();
+        Assert.Equal((50m, 20m, 1030m), (parcela.ValorAcrescimoIncremental, parcela.ValorDescontoIncremental, parcela.ValorLiquidoIncremental));
+    }
 }
 
 /// <summary>
@@ -172,6 +292,8 @@ public abstract class ContasPagarCenario : IAsyncLifetime
         dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("button"), b => b.TextContent.Trim() == texto));
         dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
     }
+
+    protected static string Texto<T>(IRenderedComponent<T> tela) where T : IComponent => string.Concat(tela.Nodes.Select(n => n.TextContent));
 
     protected void Aviso(string mensagem) => avisos.WaitForAssertion(() => Assert.Contains(mensagem, avisos.Markup));
 }
