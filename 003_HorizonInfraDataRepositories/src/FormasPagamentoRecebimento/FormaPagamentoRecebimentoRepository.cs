@@ -97,16 +97,17 @@ namespace Horizon.Infra.Data.Repositories.FormasPagamentoRecebimento
             // and the single SaveChangesAsync applies removal and insertion together.
             context.FormasPagamentoParcelasPagar.RemoveRange(parcela.FormasPagamento);
 
+            // The payable table keeps these columns NOT NULL, so a field the type drops is stored empty.
             var toAdd = lista.Select(dto => new FormaPagamentoParcelaPagar
             {
                 ParcelaTituloPagarId = parcelaId,
                 Tipo = dto.Tipo,
                 Valor = dto.Valor,
                 Percentual = dto.Percentual,
-                ChavePix = dto.ChavePix,
-                NumeroBoleto = dto.NumeroBoleto,
-                CodigoBarras = dto.CodigoBarras,
-                Observacao = dto.Observacao
+                ChavePix = dto.ChavePix ?? string.Empty,
+                NumeroBoleto = dto.NumeroBoleto ?? string.Empty,
+                CodigoBarras = dto.CodigoBarras ?? string.Empty,
+                Observacao = dto.Observacao ?? string.Empty
             }).ToList();
 
             context.FormasPagamentoParcelasPagar.AddRange(toAdd);

@@ -175,6 +175,42 @@ public class ContasPagarTelasTests : ContasPagarCenario
         var parcela = db.ParcelasTitulosPagar.Single();
         Assert.Equal((50m, 20m, 1030m), (parcela.ValorAcrescimoIncremental, parcela.ValorDescontoIncremental, parcela.ValorLiquidoIncremental));
     }
+    [Fact]
+    public async Task Forma_de_pagamento_e_associada_e_depois_rateada_no_dialogo()
+    {
+        var parcela = (await CriarTitulo("NF-1000", 1000m))[0];
+        var tela = ctx.Render<AssociacaoFormaPagamentoPage>();
+        tela.WaitForAssertion(() => Assert.Contains("Pendente", tela.Find("tbody tr").TextContent));
+        Clicar(tela, "Associar");
+        Clicar(tela, "Salvar Forma de Pagamento");
+        Aviso("Informe a chave PIX.");
+
+        Escolher(tela, "Forma de Pagamento", "Dinheiro");
+        tela.WaitForAssertion(() => Assert.DoesNotContain("Chave PIX", tela.Markup));
+        Clicar(tela, "Salvar Forma de Pagamento");
+        Aviso("Forma de pagamento salva com sucesso!");
+        tela.WaitForAssertion(() => Assert.Contains("Associada", tela.Find("tbody tr").TextContent));
+        Assert.Contains("Dinheiro", tela.Find("tbody tr").TextContent);
+
+        // The split dialog loads the stored form; it is replaced by two PIX parts that close the value.
+        await dialogos.InvokeAsync(() => ctx.Services.GetRequiredService<IDialogService>().ShowAsync<Horizon.Blazor.Components.FormaRateioDialog>("Rateio",
+            new DialogParameters { ["ParcelaId"] = parcela, ["ValorTotalParcela"] = 1000m, ["ChavePixPadrao"] = "pix@credor.com" }));
+        dialogos.WaitForAssertion(() => Assert.Contains("Dinheiro", dialogos.Find("tbody tr").TextContent));
+        dialogos.FindAll("tbody tr button.mud-icon-button")[1].Click();
+        Digitar(dialogos, "Valor (R$)", "1200");
+        Clicar(dialogos, "Adicionar ao Rateio");
+        dialogos.WaitForAssertion(() => Assert.Contains("Valor informado excede o saldo restante da parcela.", dialogos.Markup));
+        Digitar(dialogos, "Valor (R$)", "600");
+        Clicar(dialogos, "Adicionar ao Rateio");
+        Clicar(dialogos, "Adicionar ao Rateio");
+        Clicar(dialogos, "Salvar Definitivo");
+        dialogos.WaitForAssertion(() => Assert.DoesNotContain("Salvar Definitivo", dialogos.Markup));
+
+        using var db = fabrica.CreateDbContext();
+        var formas = db.FormasPagamentoParcelasPagar.Where(f => f.ParcelaTituloPagarId == parcela).OrderBy(f => f.Valor).ToList();
+        Assert.Equal(new[] { (TipoForma.Pix, 400m, "pix@credor.com"), (TipoForma.Pix, 600m, "pix@credor.com") },
+            formas.Select(f => (f.Tipo, f.Valor, f.ChavePix!)));
+    }
 }
 
 /// <summary>
