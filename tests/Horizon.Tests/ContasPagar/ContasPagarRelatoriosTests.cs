@@ -108,9 +108,8 @@ public class ContasPagarRelatoriosTests : ContasPagarCenario
         Clicar(tela, "Gerar PDF");
 
         var pdf = Baixado(".pdf");
-        Assert.True(pdf.IndexOf("NF-A") < pdf.IndexOf("AB-A"), pdf);
-        Assert.Contains("Adiantamento", pdf);
-        Assert.Contains("Abatimento", pdf);
+        // The advance is credit (+ 300), the consumption debit (- 120), and the balance left is 180.
+        Assert.Matches(@"NF-A\s*Adiantamento\s*\+[^-]*300[.,]00.*AB-A\s*Abatimento\s*-[^+]*120[.,]00\s*\+[^0-9]*180[.,]00", pdf);
         Assert.DoesNotContain("NF-B", pdf);
     }
 
