@@ -17,12 +17,7 @@ public sealed class Document
         return document;
     }
 
-    public byte[] GeneratePdf()
-    {
-        if (Settings.License is null)
-            throw new InvalidOperationException("QuestPDF.Settings.License must be set before GeneratePdf.");
-        return PdfWriter.Write(pages);
-    }
+    public byte[] GeneratePdf() => PdfWriter.Write(pages);
 }
 
 public sealed class DocumentContainer

@@ -4,7 +4,7 @@ namespace QuestPDF
 {
     public static class Settings
     {
-        // The exporters set this before each GeneratePdf; nothing is written until it is set.
+        // The exporters set this before each GeneratePdf.
         public static Infrastructure.LicenseType? License { get; set; }
     }
 }
