@@ -8,16 +8,10 @@ namespace Horizon.App.Modules.Windows.Modules.Display.Wrapper;
 /// </summary>
 public class HighLevelMonitor
 {
-	public IntPtr HMonitor { get; }
-	public string Name { get; }
-	public string DeviceName { get; }
 	public List<PhysicalMonitor> PhysicalMonitors { get; } = new();
 
 	public HighLevelMonitor(IntPtr hMonitor, string name, string deviceName)
 	{
-		HMonitor = hMonitor;
-		Name = name;
-		DeviceName = deviceName;
 		if (!Win32.Dxva2.GetNumberOfPhysicalMonitorsFromHMONITOR(hMonitor, out uint count) || count == 0)
 			return;
 		var physicalMonitors = new Win32.PHYSICAL_MONITOR[count];
