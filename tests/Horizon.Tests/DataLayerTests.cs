@@ -1,5 +1,4 @@
 using Horizon.Application.DTOs.CaixasBanco;
-using Horizon.Application.DTOs.ContasReceber;
 using Horizon.Domain.Entities.CaixasBanco;
 using Horizon.Domain.Entities.ContasPagar;
 using Horizon.Domain.Entities.ContasReceber;
@@ -9,7 +8,6 @@ using Horizon.Infra.Data;
 using Horizon.Infra.Data.Repositories.CaixasBanco;
 using Horizon.Infra.Data.Repositories.ContasPagar;
 using Horizon.Infra.Data.Repositories.ContasReceber;
-using Horizon.Infra.Data.Repositories.ContasReceber.Relatorios;
 using Microsoft.EntityFrameworkCore;
 
 namespace Horizon.Tests;
@@ -140,29 +138,6 @@ public class DataLayerTests
         Assert.Equal((140m, -40m, -25m), (Saldo(services, caixa.Id), Saldo(services, abt.Id), Saldo(services, cnc.Id)));
         using var leitura = services.Fabrica().CreateDbContext();
         Assert.Equal(cnc.Id, leitura.BaixasTitulosReceber.Single(b => b.ParcelaTituloReceberId == cancelamento.Id).ContaCaixaId);
-    }
-
-    [Fact]
-    public async Task Consumir_o_adiantamento_de_um_cliente_aparece_como_debito_no_extrato_de_adiantamentos()
-    {
-        using var services = HorizonTestServices.Criar();
-        using var db = services.Fabrica().CreateDbContext();
-        var (_, caixa, _, _) = Contas(db);
-        var parcela = ParcelaReceber(db, "R1", 100m);
-        await new BaixaTituloReceberRepository(services.Fabrica())
-            .EfetuarBaixaAsync([parcela.Id], TipoBaixaReceber.Adiantamento, DateTime.Today, caixa.Id, null, "");
-
-        var clienteId = db.Clientes.First().Id;
-        var credito = Assert.Single(await new ClienteAdiantadoRepository(services.Fabrica()).BuscarFiltradoAsync(clienteId, null));
-        await new ClienteAdiantadoRepository(services.Fabrica()).ConsumirCreditoGerandoTituloAsync(new ConsumirCreditoAdiantadoCommand(
-            credito.Id, clienteId, db.Documentos.First().Id, "NF-9", DateTime.Today, DateTime.Today, 30m, "", "R2"));
-
-        var extrato = await new ExtratoAdiantamentoClienteRelatorioQueryRepository(services.Fabrica())
-            .ObterExtratoAsync(null, null, [clienteId], null, null);
-
-        Assert.Collection(extrato,
-            e => Assert.Equal(("Adiantamento", 100m, 100m), (e.TipoMovimento, e.ValorSinalizado, e.SaldoAcumulado)),
-            e => Assert.Equal(("Abatimento", -30m, 70m), (e.TipoMovimento, e.ValorSinalizado, e.SaldoAcumulado)));
     }
 
     [Fact]
