@@ -42,7 +42,7 @@ public class LayoutTests
         using var contexto = NovoContexto();
         var menu = contexto.Render<NavMenu>();
 
-        menu.FindAll(".mud-nav-link").Single(e => e.TextContent.Trim() == "Tema 3").Click();
+        menu.Agir(() => menu.FindAll(".mud-nav-link").Single(e => e.TextContent.Trim() == "Tema 3").Click());
 
         var novo = new ThemeService(contexto.Services.GetRequiredService<IServiceScopeFactory>());
         Assert.Equal(AppThemes.ObterTema(3).PaletteLight.Primary, novo.TemaAtual.PaletteLight.Primary);

@@ -83,7 +83,7 @@ public class MovimentacoesTransferenciasTests : IAsyncLifetime
             Assert.Equal(1100m, SaldoBanco(db));
         }
 
-        tela.Find("tbody tr button.mud-icon-button").Click();
+        tela.Agir(() => tela.Find("tbody tr button.mud-icon-button").Click());
         ClicarNoDialogo("Sim, Excluir");
 
         Aviso("Movimentação excluída e saldo estornado!");
@@ -137,7 +137,7 @@ public class MovimentacoesTransferenciasTests : IAsyncLifetime
             Assert.Equal(250m, SaldoCaixa(db, "0001"));
         }
 
-        tela.Find("tbody tr button.mud-icon-button").Click();
+        tela.Agir(() => tela.Find("tbody tr button.mud-icon-button").Click());
         ClicarNoDialogo("Sim, Excluir");
 
         Aviso("Transferência excluída e saldos estornados!");
@@ -264,29 +264,28 @@ public class MovimentacoesTransferenciasTests : IAsyncLifetime
 
     private static void Digitar<T>(IRenderedComponent<T> tela, string rotulo, string valor, int indice = 0) where T : IComponent
     {
-        var entrada = Campo(tela, rotulo, indice).QuerySelector("input, textarea")!;
-        entrada.Change(valor);
-        Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Blur();
+        tela.Agir(() => Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Change(valor));
+        tela.Agir(() => Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Blur());
     }
 
     private static void Clicar<T>(IRenderedComponent<T> tela, string texto) where T : IComponent =>
-        tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        tela.Agir(() => tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
 
     /// <summary>
     /// Opens the field's search (its magnifier) and picks the row whose description is given.
     /// </summary>
     private void Pesquisar<T>(IRenderedComponent<T> tela, string rotulo, string descricao) where T : IComponent
     {
-        Campo(tela, rotulo).QuerySelector(".mud-input-adornment button")!.Click();
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector(".mud-input-adornment button")!.Click());
         dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("tbody tr"), r => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == descricao));
-        dialogos.FindAll("tbody tr").First(r => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == descricao)
-            .QuerySelector("button")!.Click();
+        dialogos.Agir(() => dialogos.FindAll("tbody tr").First(r => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == descricao)
+            .QuerySelector("button")!.Click());
     }
 
     private void ClicarNoDialogo(string texto)
     {
         dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("button"), b => b.TextContent.Trim() == texto));
-        dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        dialogos.Agir(() => dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
     }
 
     private void Aviso(string mensagem) => avisos.WaitForAssertion(() => Assert.Contains(mensagem, avisos.Markup));

@@ -56,13 +56,13 @@ public class CaixasBancoTests : TelaTestes
         Assert.Contains(Real(1350m), linhas[0].TextContent);
         Assert.Contains(Real(1250m), linhas[1].TextContent);
 
-        linhas[0].QuerySelector("input[type=checkbox]")!.Change(true);
+        tela.Agir(() => tela.FindAll("tbody tr")[0].QuerySelector("input[type=checkbox]")!.Change(true));
         Clicar(tela, "Confirmar Selecionados");
         Aviso("1 lançamento(s) conciliado(s) com sucesso!");
         var conciliado = Ler(db => db.LancamentosConciliados.Single());
         Assert.Equal((300m, new DateTime(2026, 3, 5)), (conciliado.Valor, conciliado.DataMovimentacao));
 
-        tela.FindAll("tbody tr")[0].QuerySelector("input[type=checkbox]")!.Change(true);
+        tela.Agir(() => tela.FindAll("tbody tr")[0].QuerySelector("input[type=checkbox]")!.Change(true));
         Clicar(tela, "Desconciliar Selecionados");
         Aviso("1 lançamento(s) desconciliado(s).");
         Assert.Empty(Ler(db => db.LancamentosConciliados.ToList()));
@@ -103,7 +103,7 @@ public class CaixasBancoTests : TelaTestes
         foreach (var numero in new[] { "BCO-ANT", "BCO-ABR", "CX-40" })
             Assert.DoesNotContain(numero, string.Join("\n", csv) + pdf);
 
-        Campo(tela, "Somente Conciliados").QuerySelector("input")!.Change(true);
+        tela.Agir(() => Campo(tela, "Somente Conciliados").QuerySelector("input")!.Change(true));
         (csv, pdf) = GerarCsvEPdf(tela);
         Assert.Contains(csv, l => l.Contains("BCO-300"));
         Assert.Contains("BCO-300", pdf);
@@ -236,32 +236,32 @@ public abstract class TelaTestes : IAsyncLifetime
 
     protected static void Digitar<T>(IRenderedComponent<T> tela, string rotulo, string valor) where T : IComponent
     {
-        Campo(tela, rotulo).QuerySelector("input, textarea")!.Change(valor);
-        Campo(tela, rotulo).QuerySelector("input, textarea")!.Blur();
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector("input, textarea")!.Change(valor));
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector("input, textarea")!.Blur());
     }
 
     protected static void Clicar<T>(IRenderedComponent<T> tela, string texto) where T : IComponent =>
-        tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        tela.Agir(() => tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
 
     /// <summary>Clicks a form's submit button: bunit submits the form it belongs to.</summary>
     protected static void Enviar<T>(IRenderedComponent<T> tela, string texto) where T : IComponent =>
-        tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Closest("form")!.Submit();
+        tela.Agir(() => tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Closest("form")!.Submit());
 
     /// <summary>Opens the field's search (its magnifier) and picks the row with that description.</summary>
     protected void Pesquisar<T>(IRenderedComponent<T> tela, string rotulo, string descricao) where T : IComponent
     {
-        Campo(tela, rotulo).QuerySelector(".mud-input-adornment button")!.Click();
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector(".mud-input-adornment button")!.Click());
         static bool Linha(IElement r, string d) => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == d;
         dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("tbody tr"), r => Linha(r, descricao)));
-        dialogos.FindAll("tbody tr").First(r => Linha(r, descricao)).QuerySelector("button")!.Click();
+        dialogos.Agir(() => dialogos.FindAll("tbody tr").First(r => Linha(r, descricao)).QuerySelector("button")!.Click());
     }
 
     /// <summary>Opens a MudSelect and clicks the option.</summary>
     protected void Escolher<T>(IRenderedComponent<T> tela, string rotulo, string opcao) where T : IComponent
     {
-        Campo(tela, rotulo).QuerySelector(".mud-select-input, .mud-input-slot")!.MouseDown();
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector(".mud-select-input, .mud-input-slot")!.MouseDown());
         popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), i => i.TextContent.Trim() == opcao));
-        popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim() == opcao).Click();
+        popovers.Agir(() => popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim() == opcao).Click());
     }
 
     /// <summary>Sets a date picker's date as its calendar does when a day is clicked.</summary>
@@ -274,11 +274,11 @@ public abstract class TelaTestes : IAsyncLifetime
     protected void ClicarNoDialogo(string texto)
     {
         dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("button"), b => b.TextContent.Trim() == texto));
-        dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        dialogos.Agir(() => dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
     }
 
     protected void Aviso(string mensagem) =>
-        avisos.WaitForAssertion(() => Assert.True(avisos.Markup.Contains(mensagem), avisos.Find("div").TextContent), TimeSpan.FromSeconds(5));
+        avisos.WaitForAssertion(() => Assert.True(avisos.Markup.Contains(mensagem), avisos.Find("div").TextContent));
 
     /// <summary>The files handed to downloadFile(fileName, mimeType, base64), decoded.</summary>
     protected List<(string Nome, byte[] Conteudo)> Downloads() =>

@@ -70,8 +70,7 @@ public class CartoesCreditoTests : TelaTestes
         Assert.Equal(100m, Ler(db => db.CartoesCredito.Single()).SaldoAtual);
 
         // Removing an instalment through the page gives its value back to the card.
-        var linha = tela.FindAll("tbody tr").First(r => r.TextContent.Contains("Parcela 3/3"));
-        linha.QuerySelector("button.mud-icon-button")!.Click();
+        tela.Agir(() => tela.FindAll("tbody tr").First(r => r.TextContent.Contains("Parcela 3/3")).QuerySelector("button.mud-icon-button")!.Click());
         ClicarNoDialogo("Sim, Excluir");
         Aviso("Lançamento excluído com sucesso!");
         tela.WaitForAssertion(() => Assert.Equal(2, tela.FindAll("tbody tr").Count));
@@ -89,7 +88,8 @@ public class CartoesCreditoTests : TelaTestes
         Pesquisar(tela, "Cartão de Crédito", Pessoal);
         Clicar(tela, "Consultar Lançamentos");
         tela.WaitForAssertion(() => Assert.Equal(2, tela.FindAll("tbody tr").Count));
-        foreach (var caixa in tela.FindAll("tbody tr input[type=checkbox]").ToList()) caixa.Change(true);
+        var caixas = tela.FindAll("tbody tr input[type=checkbox]").Count;
+        for (var i = 0; i < caixas; i++) { var n = i; tela.Agir(() => tela.FindAll("tbody tr input[type=checkbox]")[n].Change(true)); }
         tela.WaitForAssertion(() => Assert.Contains("R$ 150,00", tela.Markup));
 
         Enviar(tela, "Gerar Título a Pagar");
@@ -100,6 +100,7 @@ public class CartoesCreditoTests : TelaTestes
         Pesquisar(tela, "Titularidade", Titular);
         Enviar(tela, "Gerar Título a Pagar");
 
+        Aviso("Fatura fechada!");
         var titulo = Ler(db => db.TitulosPagar.Include(t => t.Parcelas).SingleOrDefault());
         Aviso($"Fatura fechada! Título a Pagar {titulo?.Codigo} gerado com sucesso.");
         tela.WaitForAssertion(() => Assert.Contains("Nenhum gasto em aberto encontrado", tela.Markup));

@@ -34,10 +34,10 @@ public class ContasPagarTelasTests : ContasPagarCenario
         Pesquisar(tela, "Documento", "Recibo");
         Pesquisar(tela, "Credor", CredorPadrao);
         Pesquisar(tela, "Titularidade", Titular);
-        tela.FindAll("button").Where(b => b.TextContent.Trim() == "Adicionar Rateio").ElementAt(0).Click();
+        tela.Agir(() => tela.FindAll("button").Where(b => b.TextContent.Trim() == "Adicionar Rateio").ElementAt(0).Click());
         Pesquisar(tela, "Plano Financeiro", "Aluguel");
         Digitar(tela, "Valor (R$)", "300", indice: 0);
-        tela.FindAll("button").Where(b => b.TextContent.Trim() == "Adicionar Rateio").ElementAt(1).Click();
+        tela.Agir(() => tela.FindAll("button").Where(b => b.TextContent.Trim() == "Adicionar Rateio").ElementAt(1).Click());
         Pesquisar(tela, "Centro de Custo", "Centro de Custo Padrão");
         Digitar(tela, "Valor (R$)", "300", indice: 1);
         Clicar(tela, "Salvar e Gerar Parcelas");
@@ -63,7 +63,7 @@ public class ContasPagarTelasTests : ContasPagarCenario
         var tela = ctx.Render<BaixaTituloPagarPage>();
         Clicar(tela, "Consultar Parcelas");
         tela.WaitForAssertion(() => Assert.Equal(2, tela.FindAll("tbody tr").Count));
-        tela.FindAll("tbody tr")[0].QuerySelector("input[type=checkbox]")!.Change(true);
+        tela.Agir(() => tela.FindAll("tbody tr")[0].QuerySelector("input[type=checkbox]")!.Change(true));
         tela.WaitForAssertion(() => Assert.Contains("3. Efetuar Baixa (1 selecionadas)", tela.Markup));
         Assert.Contains("Total Selecionado: R$ 100,00", Texto(tela));
 
@@ -106,12 +106,12 @@ public class ContasPagarTelasTests : ContasPagarCenario
         Clicar(tela, "Baixas");
         dialogos.WaitForAssertion(() => Assert.Contains("Auditoria de Baixas - Título 000001", dialogos.Markup));
         Assert.Contains("CAIXA: Conta Caixa", dialogos.Markup);
-        dialogos.Find("tbody tr button.mud-icon-button").Click();
+        dialogos.Agir(() => dialogos.Find("tbody tr button.mud-icon-button").Click());
         ClicarNoDialogo("Sim, Excluir");
         Aviso("Não é possível excluir esta baixa porque ela já possui uma conciliação bancária/caixa registrada.");
 
         using (var db = fabrica.CreateDbContext()) { db.LancamentosConciliados.RemoveRange(db.LancamentosConciliados); db.SaveChanges(); }
-        dialogos.Find("tbody tr button.mud-icon-button").Click();
+        dialogos.Agir(() => dialogos.Find("tbody tr button.mud-icon-button").Click());
         ClicarNoDialogo("Sim, Excluir");
         Aviso("Baixa excluída e valores estornados com sucesso!");
         tela.WaitForAssertion(() => Assert.Contains("Aberto", tela.Find("tbody tr").TextContent));
@@ -196,7 +196,7 @@ public class ContasPagarTelasTests : ContasPagarCenario
         await dialogos.InvokeAsync(() => ctx.Services.GetRequiredService<IDialogService>().ShowAsync<Horizon.Blazor.Components.FormaRateioDialog>("Rateio",
             new DialogParameters { ["ParcelaId"] = parcela, ["ValorTotalParcela"] = 1000m, ["ChavePixPadrao"] = "pix@credor.com" }));
         dialogos.WaitForAssertion(() => Assert.Contains("Dinheiro", dialogos.Find("tbody tr").TextContent));
-        dialogos.FindAll("tbody tr button.mud-icon-button")[1].Click();
+        dialogos.Agir(() => dialogos.FindAll("tbody tr button.mud-icon-button")[1].Click());
         Digitar(dialogos, "Valor (R$)", "1200");
         Clicar(dialogos, "Adicionar ao Rateio");
         dialogos.WaitForAssertion(() => Assert.Contains("Valor informado excede o saldo restante da parcela.", dialogos.Markup));
@@ -299,34 +299,34 @@ public abstract class ContasPagarCenario : IAsyncLifetime
 
     protected static void Digitar<T>(IRenderedComponent<T> tela, string rotulo, string valor, int indice = 0) where T : IComponent
     {
-        Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Change(valor);
-        Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Blur();
+        tela.Agir(() => Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Change(valor));
+        tela.Agir(() => Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Blur());
     }
 
     protected static void Clicar<T>(IRenderedComponent<T> tela, string texto) where T : IComponent =>
-        tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        tela.Agir(() => tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
 
     /// <summary>Opens the field's search (its magnifier) and picks the row whose description is given.</summary>
     protected void Pesquisar<T>(IRenderedComponent<T> tela, string rotulo, string descricao) where T : IComponent
     {
-        Campo(tela, rotulo).QuerySelector(".mud-input-adornment button")!.Click();
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector(".mud-input-adornment button")!.Click());
         dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("tbody tr"), r => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == descricao));
-        dialogos.FindAll("tbody tr").First(r => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == descricao)
-            .QuerySelector("button")!.Click();
+        dialogos.Agir(() => dialogos.FindAll("tbody tr").First(r => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == descricao)
+            .QuerySelector("button")!.Click());
     }
 
     /// <summary>Opens the select and clicks the option whose text starts with the given one.</summary>
     protected void Escolher<T>(IRenderedComponent<T> tela, string rotulo, string opcao) where T : IComponent
     {
-        Campo(tela, rotulo).QuerySelector(".mud-select-input, .mud-input-slot")!.MouseDown();
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector(".mud-select-input, .mud-input-slot")!.MouseDown());
         popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), i => i.TextContent.Trim().StartsWith(opcao)));
-        popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim().StartsWith(opcao)).Click();
+        popovers.Agir(() => popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim().StartsWith(opcao)).Click());
     }
 
     protected void ClicarNoDialogo(string texto)
     {
         dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("button"), b => b.TextContent.Trim() == texto));
-        dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        dialogos.Agir(() => dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
     }
 
     protected static string Texto<T>(IRenderedComponent<T> tela) where T : IComponent => string.Concat(tela.Nodes.Select(n => n.TextContent));

@@ -21,7 +21,7 @@ public class ContasReceberTelasTests : ReceberPaginaTeste
     {
         var tela = ctx.Render<ContasReceberPage>();
         Clicar(tela, "Novo Título");
-        tela.Find("form").Submit();
+        tela.Agir(() => tela.Find("form").Submit());
         Aviso("Selecione o Documento, Cliente e Titularidade obrigatórios.");
 
         Pesquisar(tela, "Documento", "Recibo");
@@ -42,7 +42,7 @@ public class ContasReceberTelasTests : ReceberPaginaTeste
         Digitar(tela, "Valor (R$)", "300", indice: 2);
         Assert.Contains($"- {50m:C2}", tela.Markup);
         Assert.Contains(250m.ToString("C2"), tela.Markup);
-        tela.Find("form").Submit();
+        tela.Agir(() => tela.Find("form").Submit());
 
         Aviso("Título criado e parcelas geradas!");
         tela.WaitForAssertion(() => Assert.Contains("NF-777", tela.Find("tbody").TextContent));
@@ -65,7 +65,7 @@ public class ContasReceberTelasTests : ReceberPaginaTeste
         var tela = ctx.Render<BaixaTituloReceberPage>();
         Clicar(tela, "Consultar Parcelas");
         tela.WaitForAssertion(() => Assert.Equal(2, tela.FindAll("tbody tr").Count));
-        tela.FindAll("tbody tr")[0].QuerySelector("input[type=checkbox]")!.Change(true);
+        tela.Agir(() => tela.FindAll("tbody tr")[0].QuerySelector("input[type=checkbox]")!.Change(true));
         tela.WaitForAssertion(() => Assert.Contains("3. Efetuar Baixa (1 selecionadas)", tela.Markup));
 
         Clicar(tela, "Confirmar Baixa");
@@ -102,9 +102,9 @@ public class ContasReceberTelasTests : ReceberPaginaTeste
         Assert.Contains("Quitada", Parcela("1 / 2").TextContent);
         Assert.Contains("Aberto", Parcela("2 / 2").TextContent);
 
-        Parcela("1 / 2").QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Baixas").Click();
+        tela.Agir(() => Parcela("1 / 2").QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Baixas").Click());
         dialogos.WaitForAssertion(() => Assert.Contains("R$ 125,00", dialogos.Markup.Replace('\u00a0', ' ')));
-        dialogos.Find("tbody tr button.mud-icon-button").Click();
+        dialogos.Agir(() => dialogos.Find("tbody tr button.mud-icon-button").Click());
         ClicarNoDialogo("Sim, Excluir");
 
         Aviso("Baixa excluída e valores estornados com sucesso!");
@@ -130,12 +130,12 @@ public class ContasReceberTelasTests : ReceberPaginaTeste
         tela.WaitForAssertion(() => Assert.Contains("Lançar Título a Receber (Consumo de Adiantamento)", tela.Markup));
 
         Digitar(tela, "Nº Doc", "NF-ABT");
-        tela.Find("form").Submit();
+        tela.Agir(() => tela.Find("form").Submit());
         Aviso("Selecione o Cliente de Destino para este abatimento.");
         Pesquisar(tela, "Cliente (Destino do Abatimento)", "Cliente Padrão");
         Pesquisar(tela, "Documento (Tipo)", "Recibo");
         Digitar(tela, "Valor a Abater (R$)", "80");
-        tela.Find("form").Submit();
+        tela.Agir(() => tela.Find("form").Submit());
 
         Aviso("Título gerado e crédito consumido com sucesso!");
         tela.WaitForAssertion(() => Assert.Contains("R$ 120,00", Texto(tela.Find("tbody tr"))));
@@ -236,54 +236,40 @@ public abstract class ReceberPaginaTeste : IAsyncLifetime
 
     protected static void Digitar<T>(IRenderedComponent<T> tela, string rotulo, string valor, int indice = 0) where T : IComponent
     {
-        Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Change(valor);
-        Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Blur();
-    }
-
-    private static readonly TimeSpan Espera = TimeSpan.FromSeconds(5);
-
-    /// <summary>
-    /// Finds and clicks again when a render replaced the element between the two (the page's lists
-    /// load asynchronously after the first render). A click on a table row's button also bubbles to
-    /// the row, which the click may already have removed: bunit raises that at the next step.
-    /// </summary>
-    protected static void Tentar(Action clique)
-    {
-        for (var i = 0; ; i++)
-            try { clique(); return; }
-            catch (Bunit.Rendering.UnknownEventHandlerIdException) when (i < 5) { }
+        tela.Agir(() => Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Change(valor));
+        tela.Agir(() => Campo(tela, rotulo, indice).QuerySelector("input, textarea")!.Blur());
     }
 
     protected static void Clicar<T>(IRenderedComponent<T> tela, string texto, int indice = 0) where T : IComponent =>
-        Tentar(() => tela.FindAll("button").Where(b => b.TextContent.Trim() == texto).ElementAt(indice).Click());
+        tela.Agir(() => tela.FindAll("button").Where(b => b.TextContent.Trim() == texto).ElementAt(indice).Click());
 
     /// <summary>Opens the field's search (its magnifier) and picks the row whose description is given.</summary>
     protected void Pesquisar<T>(IRenderedComponent<T> tela, string rotulo, string descricao, int indice = 0) where T : IComponent
     {
-        Tentar(() => Campo(tela, rotulo, indice).QuerySelector(".mud-input-adornment button")!.Click());
+        tela.Agir(() => Campo(tela, rotulo, indice).QuerySelector(".mud-input-adornment button")!.Click());
         bool Linha(IElement r) => r.Children.Length > 1 && r.Children[1].TextContent.Trim() == descricao;
-        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("tbody tr"), Linha), Espera);
-        Tentar(() => dialogos.FindAll("tbody tr").First(Linha).QuerySelector("button")!.Click());
-        Tentar(() => dialogos.WaitForAssertion(() => Assert.DoesNotContain(dialogos.FindAll("tbody tr"), Linha), Espera));
+        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("tbody tr"), Linha));
+        dialogos.Agir(() => dialogos.FindAll("tbody tr").First(Linha).QuerySelector("button")!.Click());
+        dialogos.WaitForAssertion(() => Assert.DoesNotContain(dialogos.FindAll("tbody tr"), Linha));
     }
 
     /// <summary>Opens a MudSelect and clicks the option with the given text.</summary>
     protected void Escolher<T>(IRenderedComponent<T> tela, string rotulo, string opcao) where T : IComponent
     {
-        Tentar(() => Campo(tela, rotulo).QuerySelector(".mud-input-slot, input")!.MouseDown());
-        popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), i => i.TextContent.Trim() == opcao), Espera);
-        Tentar(() => popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim() == opcao).Click());
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector(".mud-input-slot, input")!.MouseDown());
+        popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), i => i.TextContent.Trim() == opcao));
+        popovers.Agir(() => popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim() == opcao).Click());
     }
 
     protected void ClicarNoDialogo(string texto)
     {
-        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("button"), b => b.TextContent.Trim() == texto), Espera);
-        Tentar(() => dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
+        dialogos.WaitForAssertion(() => Assert.Contains(dialogos.FindAll("button"), b => b.TextContent.Trim() == texto));
+        dialogos.Agir(() => dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
     }
 
     protected static string Texto(IElement elemento) => elemento.TextContent.Replace('\u00a0', ' ').Trim();
 
-    protected void Aviso(string mensagem) => Tentar(() => avisos.WaitForAssertion(() => Assert.Contains(mensagem, avisos.Markup), Espera));
+    protected void Aviso(string mensagem) => avisos.WaitForAssertion(() => Assert.Contains(mensagem, avisos.Markup));
 
     /// <summary>The files handed to downloadFile(fileName, mimeType, base64), decoded.</summary>
     protected List<(string Nome, byte[] Conteudo)> Downloads() =>

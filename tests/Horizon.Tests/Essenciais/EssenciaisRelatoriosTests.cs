@@ -124,12 +124,12 @@ public class EssenciaisRelatoriosTests : IAsyncLifetime
 
     private static void Digitar<T>(IRenderedComponent<T> tela, string rotulo, string valor) where T : IComponent
     {
-        tela.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == rotulo)
-            .QuerySelector("input")!.Change(valor);
+        tela.Agir(() => tela.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == rotulo)
+            .QuerySelector("input")!.Change(valor));
     }
 
     private static void Clicar<T>(IRenderedComponent<T> tela, string texto) where T : IComponent =>
-        tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        tela.Agir(() => tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
 
     private void Aviso(string mensagem) => avisos.WaitForAssertion(() => Assert.Contains(mensagem, avisos.Markup));
 }

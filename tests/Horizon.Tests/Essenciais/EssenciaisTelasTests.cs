@@ -168,7 +168,8 @@ public class EssenciaisTelasTests : IAsyncLifetime
         Assert.Contains(saldo ?? nome, Linha(tela, nome, filtro).TextContent);
         using (var db = fabrica.CreateDbContext()) Assert.Contains(nome, nomesGravados(db).ToList());
 
-        Linha(tela, nome, filtro).QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Editar").Click();
+        Linha(tela, nome, filtro);
+        tela.Agir(() => Botao(Ultima(tela, nome), "Editar").Click());
         Digitar(tela, campoNome, novoNome);
         Clicar(tela, "Salvar");
         Aviso(editado);
@@ -180,7 +181,8 @@ public class EssenciaisTelasTests : IAsyncLifetime
             Assert.DoesNotContain(nome, nomes);
         }
 
-        Linha(tela, novoNome, filtro).QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Excluir").Click();
+        Linha(tela, novoNome, filtro);
+        tela.Agir(() => Botao(Ultima(tela, novoNome), "Excluir").Click());
         if (bloqueio != null)
         {
             dialogos.WaitForAssertion(() => Assert.Contains(bloqueio, dialogos.Markup));
@@ -208,36 +210,45 @@ public class EssenciaisTelasTests : IAsyncLifetime
             Clicar(tela, "Consultar");
         }
         tela.WaitForAssertion(() => Assert.Contains(tela.FindAll("tbody tr"), r => r.TextContent.Contains(texto)));
-        return tela.FindAll("tbody tr").Last(r => r.TextContent.Contains(texto));
+        return Ultima(tela, texto);
     }
+
+    private static IElement Ultima<T>(IRenderedComponent<T> tela, string texto) where T : IComponent =>
+        tela.FindAll("tbody tr").Last(r => r.TextContent.Contains(texto));
+
+    private static IElement Botao(IElement linha, string texto) =>
+        linha.QuerySelectorAll("button").First(b => b.TextContent.Trim() == texto);
 
     private static IElement Campo<T>(IRenderedComponent<T> tela, string rotulo) where T : IComponent =>
         tela.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == rotulo);
 
     private static void Digitar<T>(IRenderedComponent<T> tela, string rotulo, string valor) where T : IComponent
     {
-        var entrada = Campo(tela, rotulo).QuerySelector("input, textarea")!;
-        // A masked field (MudMask) takes what is typed through oninput.
-        if (entrada.HasAttribute("blazor:oninput") && !entrada.HasAttribute("blazor:onchange")) entrada.Input(valor);
-        else entrada.Change(valor);
-        Campo(tela, rotulo).QuerySelector("input, textarea")!.Blur();
+        tela.Agir(() =>
+        {
+            var entrada = Campo(tela, rotulo).QuerySelector("input, textarea")!;
+            // A masked field (MudMask) takes what is typed through oninput.
+            if (entrada.HasAttribute("blazor:oninput") && !entrada.HasAttribute("blazor:onchange")) entrada.Input(valor);
+            else entrada.Change(valor);
+        });
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector("input, textarea")!.Blur());
     }
 
     /// <summary>Opens the select and clicks the option shown with <paramref name="opcao"/>.</summary>
     private void Escolher<T>(IRenderedComponent<T> tela, string rotulo, string opcao) where T : IComponent
     {
-        Campo(tela, rotulo).QuerySelector(".mud-select-input, .mud-input-slot")!.MouseDown();
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector(".mud-select-input, .mud-input-slot")!.MouseDown());
         popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), i => i.TextContent.Trim() == opcao));
-        popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim() == opcao).Click();
+        popovers.Agir(() => popovers.FindAll(".mud-list-item").First(i => i.TextContent.Trim() == opcao).Click());
     }
 
     private static void Clicar<T>(IRenderedComponent<T> tela, string texto) where T : IComponent =>
-        tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        tela.Agir(() => tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
 
     private void ClicarNoDialogo(string texto)
     {
         dialogos.WaitForAssertion(() => Assert.True(dialogos.FindAll("button").Any(b => b.TextContent.Trim() == texto), dialogos.Markup));
-        dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        dialogos.Agir(() => dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
     }
 
     private void Aviso(string mensagem) => avisos.WaitForAssertion(() => Assert.Contains(mensagem, avisos.Markup));

@@ -51,7 +51,7 @@ public class ProjetosTelasTests : IAsyncLifetime
         int projetoId;
         using (var db = c.Fabrica.CreateDbContext()) projetoId = db.Projetos.Single().Id;
         c.Planejamento(projetoId, "Plano da Sede", CenarioProjetos.Inicio, CenarioProjetos.Inicio.AddDays(9)).Wait();
-        tela.FindAll("tbody tr button.mud-icon-button").Last().Click();
+        tela.Agir(() => tela.FindAll("tbody tr button.mud-icon-button").Last().Click());
         c.Dialogos.WaitForAssertion(() => Assert.Contains("não pode ser excluído pois possui planejamentos", c.Dialogos.Markup), CenarioProjetos.Espera);
         c.ClicarNoDialogo("Entendi");
         using (var db = c.Fabrica.CreateDbContext()) Assert.Single(db.Projetos);
@@ -121,7 +121,7 @@ public class ProjetosTelasTests : IAsyncLifetime
         tela.WaitForAssertion(() => c.Clicar(tela, "Montar Cronograma"), CenarioProjetos.Espera);
         tela.WaitForAssertion(() => Assert.Equal(5, tela.FindAll("tbody tr").Count), CenarioProjetos.Espera);
 
-        tela.FindAll("tbody tr").First(l => l.TextContent.Contains("Escavação")).QuerySelector("button")!.Click();
+        tela.Agir(() => tela.FindAll("tbody tr").First(l => l.TextContent.Contains("Escavação")).QuerySelector("button")!.Click());
         c.Data(tela, "Data de Início", new DateTime(2026, 3, 10));
         c.Data(tela, "Data de Término", new DateTime(2026, 3, 5));
         c.Clicar(tela, "Salvar Datas");
@@ -154,7 +154,7 @@ public class ProjetosTelasTests : IAsyncLifetime
         Assert.True(botao.HasAttribute("disabled"));
 
         tela.WaitForAssertion(() => c.Escolher(tela, "Planejamento", plano), CenarioProjetos.Espera);
-        tela.FindAll("button").First(b => b.TextContent.Contains("Gerar Dashboard")).Click();
+        tela.Agir(() => tela.FindAll("button").First(b => b.TextContent.Contains("Gerar Dashboard")).Click());
         tela.WaitForAssertion(() => Assert.Contains("5 dias analisados", tela.Markup), CenarioProjetos.Espera);
 
         // Analytic tasks: 300 + 200 + 100 over five days = 120 a day, 600 in all.
@@ -175,7 +175,7 @@ public class ProjetosTelasTests : IAsyncLifetime
         var tela = c.Ctx.Render<AssociacaoFinanceiraPage>();
         tela.WaitForAssertion(() => c.Clicar(tela, "Ver Tarefas"), CenarioProjetos.Espera);
         tela.WaitForAssertion(() => Assert.Contains("Escavação", tela.Markup), CenarioProjetos.Espera);
-        tela.FindAll("tbody tr").First(l => l.TextContent.Contains("Escavação")).QuerySelector("button")!.Click();
+        tela.Agir(() => tela.FindAll("tbody tr").First(l => l.TextContent.Contains("Escavação")).QuerySelector("button")!.Click());
 
         tela.WaitForAssertion(() => c.Clicar(tela, "+ Vincular Parcela"), CenarioProjetos.Espera);
         c.Dialogos.WaitForAssertion(() => Assert.Contains("Pesquisar", c.Dialogos.Markup), CenarioProjetos.Espera);
@@ -209,7 +209,7 @@ public class ProjetosTelasTests : IAsyncLifetime
         tela.WaitForAssertion(() => Assert.Contains(tela.FindAll("tbody tr"), l => l.TextContent.Contains("Caixa")), CenarioProjetos.Espera);
 
         // "m2" measures the project's tasks.
-        tela.FindAll("tbody tr").First(l => l.QuerySelector("td")!.TextContent.Trim() == "m2").QuerySelector("button.mud-icon-button")!.Click();
+        tela.Agir(() => tela.FindAll("tbody tr").First(l => l.QuerySelector("td")!.TextContent.Trim() == "m2").QuerySelector("button.mud-icon-button")!.Click());
         c.ClicarNoDialogo("Sim, Excluir");
         c.Aviso("Não é possível excluir esta unidade pois ela já está em uso em outras partes do sistema.");
         using var db = c.Fabrica.CreateDbContext();
@@ -226,7 +226,7 @@ internal sealed class CenarioProjetos : IAsyncDisposable
 {
     public static readonly DateTime Inicio = new(2026, 3, 2);
     /// <summary>How long a wait for the page may take when the whole suite runs at once.</summary>
-    public static readonly TimeSpan Espera = TimeSpan.FromSeconds(5);
+    public static readonly TimeSpan Espera = TimeSpan.FromSeconds(10);
 
     public readonly BunitContext Ctx = new();
     public readonly IDbContextFactory<AppDbContext> Fabrica;
@@ -336,12 +336,12 @@ internal sealed class CenarioProjetos : IAsyncDisposable
 
     public void Digitar<T>(IRenderedComponent<T> tela, string rotulo, string valor) where T : IComponent
     {
-        Campo(tela, rotulo).QuerySelector("input, textarea")!.Change(valor);
-        Campo(tela, rotulo).QuerySelector("input, textarea")!.Blur();
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector("input, textarea")!.Change(valor));
+        tela.Agir(() => Campo(tela, rotulo).QuerySelector("input, textarea")!.Blur());
     }
 
     public void Clicar<T>(IRenderedComponent<T> tela, string texto) where T : IComponent =>
-        tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        tela.Agir(() => tela.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
 
     /// <summary>Picks an option of the select labelled <paramref name="rotulo"/>.</summary>
     public void Escolher<TValor>(IRenderedComponent<IComponent> tela, string rotulo, TValor valor)
@@ -361,7 +361,7 @@ internal sealed class CenarioProjetos : IAsyncDisposable
     public void ClicarNoDialogo(string texto)
     {
         Dialogos.WaitForAssertion(() => Assert.Contains(Dialogos.FindAll("button"), b => b.TextContent.Trim() == texto), CenarioProjetos.Espera);
-        Dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click();
+        Dialogos.Agir(() => Dialogos.FindAll("button").First(b => b.TextContent.Trim() == texto).Click());
     }
 
     public void Aviso(string mensagem) => Avisos.WaitForAssertion(() => Assert.Contains(mensagem, Avisos.Markup), CenarioProjetos.Espera);
