@@ -168,6 +168,8 @@ public class DataLayerTests
     [Fact]
     public async Task Conciliacao_encontra_a_origem_de_uma_baixa_e_de_uma_transferencia()
     {
+        // One day for the whole test, so that it holds across midnight.
+        var hoje = DateTime.Today;
         using var services = HorizonTestServices.Criar();
         using var db = services.Fabrica().CreateDbContext();
         var (titular, caixa, _, _) = Contas(db);
@@ -176,20 +178,20 @@ public class DataLayerTests
         db.RateiosPlanosPagar.Add(new RateioPlanoPagar { TituloPagarId = parcela.TituloPagarId, PlanoFinanceiroId = plano.Id, Percentual = 100m, Valor = 100m });
         db.SaveChanges();
         var baixas = new BaixaTituloPagarRepository(services.Fabrica());
-        await baixas.EfetuarBaixaAsync([parcela.Id], TipoBaixaPagar.Pagamento, DateTime.Today, caixa.Id, null, "");
+        await baixas.EfetuarBaixaAsync([parcela.Id], TipoBaixaPagar.Pagamento, hoje, caixa.Id, null, "");
 
         var documento = db.Documentos.First().Id;
         var centro = db.CentroCustos.First().Id;
         var transferencia = new TransferenciaConta
         {
-            Valor = 50m, TitularidadeOrigemId = titular.Id, DocumentoOrigemId = documento, PlanoFinanceiroOrigemId = plano.Id, CentroCustoOrigemId = centro, ContaCaixaOrigemId = caixa.Id,
+            DataTransferencia = hoje, Valor = 50m, TitularidadeOrigemId = titular.Id, DocumentoOrigemId = documento, PlanoFinanceiroOrigemId = plano.Id, CentroCustoOrigemId = centro, ContaCaixaOrigemId = caixa.Id,
             TitularidadeDestinoId = titular.Id, DocumentoDestinoId = documento, PlanoFinanceiroDestinoId = plano.Id, CentroCustoDestinoId = centro,
             ContaCaixaDestinoId = db.ContasCaixas.Single(c => c.NumeroConta == "0002").Id
         };
         await new TransferenciaContaRepository(services.Fabrica()).SalvarAsync(transferencia);
 
         var conciliacao = new ConciliacaoRepository(services.Fabrica());
-        var filtro = new FiltroConciliacao { ContaCaixaId = caixa.Id, DataInicio = DateTime.Today, DataFim = DateTime.Today.AddDays(1) };
+        var filtro = new FiltroConciliacao { ContaCaixaId = caixa.Id, DataInicio = hoje, DataFim = hoje.AddDays(1) };
         var itens = (await conciliacao.ObterExtratoAsync(filtro)).Itens;
         var daBaixa = Assert.Single(itens, i => i.OrigemTipo == OrigemLancamento.BaixaTituloPagar);
         var daTransferencia = Assert.Single(itens, i => i.OrigemTipo == OrigemLancamento.TransferenciaConta);
@@ -199,7 +201,7 @@ public class DataLayerTests
         Assert.Contains((await conciliacao.ObterRateioDetalheAsync(daTransferencia.OrigemTipo, daTransferencia.OrigemId)).Planos,
             p => p.Descricao == $"Origem: {plano.CodigoDescricao}");
 
-        await conciliacao.ConciliarAsync(itens, DateTime.Today, filtro);
+        await conciliacao.ConciliarAsync(itens, hoje, filtro);
         Assert.All((await conciliacao.ObterExtratoAsync(filtro)).Itens, i => Assert.True(i.Conciliado));
         // The payable's own check reads the stored origin by its number.
         await Assert.ThrowsAsync<InvalidOperationException>(() => baixas.ExcluirBaixaAsync(daBaixa.OrigemId));
