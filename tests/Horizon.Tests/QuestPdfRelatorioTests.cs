@@ -16,6 +16,18 @@ public class QuestPdfRelatorioTests
     }
 
     [Fact]
+    public void PdfDeTitularidades_TrazOsTitularesOTituloEANumeracao()
+    {
+        var pdf = new TitularidadeRelatorioExportService().GerarPdf([Titular(1, "Ana Souza"), Titular(2, "Bruno Lima Ltda")]);
+
+        var pagina = Assert.Single(Paginas(pdf));
+        Assert.Contains("Horizon Desk - Relatório de Titularidades", pagina);
+        Assert.Contains("Ana Souza", pagina);
+        Assert.Contains("Bruno Lima Ltda", pagina);
+        Assert.Contains("Página 1 - 1", pagina);
+    }
+
+    [Fact]
     public void PdfMaiorQueUmaPagina_GuardaTodasAsLinhasEmPaginasNumeradasComCabecalho()
     {
         var titulares = Enumerable.Range(1, 150).Select(n => Titular(n, $"Titular Numero {n:D3}")).ToList();
