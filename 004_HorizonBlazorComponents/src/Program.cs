@@ -9,8 +9,9 @@ var builder = WebApplication.CreateBuilder(args);
 // Add services to the container.
 builder.Services.AddRazorComponents().AddInteractiveServerComponents();
 builder.Services.AddMudServices();
-// What UseAuthentication needs (AddRazorComponents already registers authorization); there is no sign-in, so no scheme is added.
-builder.Services.AddAuthentication();
+// The sign-in stand-in (stubs/SignIn) is the default scheme: every request is the local "Administrador".
+builder.Services.AddAuthentication(UsuarioLocalAuthenticationHandler.Esquema)
+    .AddScheme<Microsoft.AspNetCore.Authentication.AuthenticationSchemeOptions, UsuarioLocalAuthenticationHandler>(UsuarioLocalAuthenticationHandler.Esquema, null);
 
 builder.Services.Dependencias();
 // AjudeOProjeto injects HttpClient, as the desktop start registers it.

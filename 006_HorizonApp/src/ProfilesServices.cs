@@ -133,10 +133,9 @@ namespace Horizon.App
                     results.Add(new StatusModel { ErrorCode = (int)ProfileErrorCode.DupicatedProfileName, Error = $"A profile with name {profileToAdd.Profile.Name} already exists" });
                 else
                 {
-                    // Last() throws on an empty list, which the catch below turns into
-                    // UnidentifiedError. Because the list is kept sorted by Id, the last entry
-                    // holds the highest Id: with Ids 1, 2 and 5 the new profile gets 6.
-                    var lastId = Profiles.Last().Id;
+                    // An empty list counts as a last Id of 0. Because the list is kept sorted by Id,
+                    // the last entry holds the highest Id: with Ids 1, 2 and 5 the new profile gets 6.
+                    var lastId = Profiles.LastOrDefault()?.Id ?? 0;
                     // A profile named "Default" keeps the Id it arrived with, even if that Id is
                     // already used.
                     profileToAdd.Profile.Id = profileToAdd.Profile.Name != "Default" ?lastId + 1: profileToAdd.Profile.Id;

@@ -151,7 +151,7 @@ public partial class SplashScreen : Window
 	}
 
 	/// <summary>
-	/// Adds a "Default" system profile from the monitor's current brightness, contrast and drive
+	/// Adds a "Default" system profile from the monitor's current brightness, contrast and gain
 	/// values, then the built-in profiles, and returns the combined status of the built-in ones.
 	/// </summary>
 	public StatusModel AddDefaultProfiles(PhysicalMonitor currentMonitor)
@@ -170,9 +170,9 @@ public partial class SplashScreen : Window
 					Name = "Default",
 					Brightness = currentMonitor.Brightness.Val,
 					Contrast = currentMonitor.Contrast.Val,
-					Red = currentMonitor.Drive.Red.Val,
-					Green = currentMonitor.Drive.Green.Val,
-					Blue = currentMonitor.Drive.Blue.Val,
+					Red = currentMonitor.Gain.Red.Val,
+					Green = currentMonitor.Gain.Green.Val,
+					Blue = currentMonitor.Gain.Blue.Val,
 					IsSystemProfile = true
 				}
 			});

@@ -12,7 +12,7 @@ namespace Horizon.Tests;
 public class WebHostTests
 {
     [Fact]
-    public async Task Host_answers_home_with_the_menu_and_an_unknown_address_with_not_found()
+    public async Task Host_answers_home_with_the_menu_an_authorize_page_by_address_and_an_unknown_address_with_not_found()
     {
         var pasta = Directory.CreateTempSubdirectory("horizon-web-").FullName;
         var anterior = Directory.GetCurrentDirectory();
@@ -31,6 +31,11 @@ public class WebHostTests
             foreach (var href in new[] { "/banco", "/contaspagar", "/contasreceber", "/conciliacao", "/cartaocredito", "/fluxocaixadashboard", "/projeto", "/ajudabanco" })
                 Assert.Contains($"href=\"{href}\"", inicio);
             Assert.True(File.Exists(Path.Combine(pasta, "HorizonWeb.db")));
+
+            // A page marked [Authorize] answers by its typed address too (the sign-in stand-in).
+            var relatorio = await cliente.GetAsync("/relatoriobancos");
+            Assert.Equal(HttpStatusCode.OK, relatorio.StatusCode);
+            Assert.Contains("Gerar PDF", WebUtility.HtmlDecode(await relatorio.Content.ReadAsStringAsync()));
 
             var resposta = await cliente.GetAsync("/endereco-que-nao-existe");
             Assert.Equal(HttpStatusCode.NotFound, resposta.StatusCode);

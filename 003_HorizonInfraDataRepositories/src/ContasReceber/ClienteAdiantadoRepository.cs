@@ -132,13 +132,13 @@ public class ClienteAdiantadoRepository : IClienteAdiantadoRepository
         context.BaixasTitulosReceber.Add(baixa);
 
         // 5. Abate os saldos
-        contaAbatimento.SaldoAtual -= baixa.ValorLiquido;
-        // A newly created account is already tracked as Added, so it is inserted with the reduced
+        contaAbatimento.SaldoAtual += baixa.ValorLiquido;
+        // A newly created account is already tracked as Added, so it is inserted with the raised
         // balance.
         if (contaAbatimento.Id != 0) context.ContasCaixas.Update(contaAbatimento);
 
-        // Example: a credit of 500 with 200 abated leaves 300, and the offset account moves from 0
-        // to -200. At exactly zero the credit drops out of BuscarFiltradoAsync.
+        // Example: a credit of 500 with 200 abated leaves 300, and the offset account, debited by
+        // the 500 advance, moves from -500 to -300. At exactly zero the credit drops out of BuscarFiltradoAsync.
         credito.ValorCredito -= baixa.ValorLiquido;
         context.Update(credito);
 

@@ -36,6 +36,19 @@ public class ContasPagarRelatoriosTests : ContasPagarCenario
     }
 
     [Fact]
+    public async Task Relatorio_de_contas_a_pagar_deixa_fora_os_titulos_abaixo_do_valor_minimo()
+    {
+        var tela = ctx.Render<RelatorioContasPagarPage>();
+        await DoisTitulos();
+        Digitar(tela, "Valor Mínimo", "500");
+        var (csv, pdf) = Exportar(tela);
+
+        Assert.Contains(";NF-B;", Assert.Single(csv.Skip(1)));
+        Assert.Contains("NF-B", pdf);
+        Assert.DoesNotContain("NF-A", pdf);
+    }
+
+    [Fact]
     public async Task Relatorio_de_contas_pagas_traz_os_pagamentos_do_credor()
     {
         var tela = ctx.Render<RelatorioContasPagasPage>();

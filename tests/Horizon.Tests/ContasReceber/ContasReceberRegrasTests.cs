@@ -108,8 +108,11 @@ public class ContasReceberRegrasTests
         ConsumirCreditoAdiantadoCommand Abater(decimal valor) =>
             new(credito.Id, dados.Cliente, dados.Documento, "NF-1", Emissao.AddDays(5), Emissao.AddDays(5), valor, "");
 
+        // Receiving the advance debited ABT by 100; using the credit gives it back.
+        Assert.Equal(-100m, ReceberCenario.Saldo(services, dados.Abt));
         await adiantados.ConsumirCreditoGerandoTituloAsync(Abater(30m));
         Assert.Equal(70m, Assert.Single(await adiantados.BuscarFiltradoAsync(dados.Cliente, null)).ValorCredito);
+        Assert.Equal(-70m, ReceberCenario.Saldo(services, dados.Abt));
         var excesso = await Assert.ThrowsAsync<InvalidOperationException>(() => adiantados.ConsumirCreditoGerandoTituloAsync(Abater(70.01m)));
         Assert.Equal("Saldo de crédito insuficiente para este abatimento.", excesso.Message);
 
@@ -122,7 +125,7 @@ public class ContasReceberRegrasTests
         Assert.Equal(new[] { "000002", "000003" }, gerados.Select(t => t.Codigo));
         Assert.All(gerados.SelectMany(t => t.Parcelas), p => Assert.True(p.Quitada));
         Assert.Equal(new[] { 30m, 70m }, db.BaixasTitulosReceber.Where(b => b.TipoBaixa == "Abatimento").OrderBy(b => b.Id).Select(b => b.ValorLiquido));
-        Assert.Equal(-200m, ReceberCenario.Saldo(services, dados.Abt));
+        Assert.Equal(0m, ReceberCenario.Saldo(services, dados.Abt));
     }
 
     [Fact]

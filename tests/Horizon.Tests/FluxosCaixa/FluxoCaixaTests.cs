@@ -6,6 +6,7 @@ using Horizon.Domain.Entities.ContasPagar;
 using Horizon.Domain.Entities.ContasReceber;
 using Horizon.Tests.CaixasBanco;
 using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
 
 namespace Horizon.Tests.FluxosCaixa;
 
@@ -47,14 +48,12 @@ public class FluxoCaixaTests : TelaTestes
     public void Dashboard_desenha_os_graficos_do_periodo_e_periodo_vazio_avisa()
     {
         var tela = ctx.Render<FluxoCaixaDashboardPage>();
-        Data(tela, "Vencimento Início", new DateTime(2030, 1, 1));
-        Clicar(tela, "Consultar");
-        Aviso("Nenhum lançamento em aberto encontrado para os filtros informados.");
-
         Data(tela, "Vencimento Início", new DateTime(2027, 1, 1));
         Data(tela, "Vencimento Fim", new DateTime(2027, 2, 28));
         Clicar(tela, "Consultar");
         tela.WaitForAssertion(() => Assert.Equal(5, Graficos().Count));
+        // The first query that finds open titles tells of none missing.
+        Assert.DoesNotContain(ctx.Services.GetRequiredService<ISnackbar>().ShownSnackbars, s => s.Message!.Contains("Nenhum lançamento"));
         var g = Graficos();
         Assert.Equal("bar", g["chartMensal"].Tipo);
         Assert.Equal(["01/2027", "02/2027"], g["chartMensal"].Rotulos);
@@ -67,6 +66,11 @@ public class FluxoCaixaTests : TelaTestes
         Assert.Equal(new[] { -600m, 500m }, g["chartPlano"].Valores);
         Assert.Contains("Aluguel", g["chartPlano"].Rotulos[0]);
         Assert.Equal(new[] { -100m }, g["chartCentroCusto"].Valores);
+
+        Data(tela, "Vencimento Início", new DateTime(2030, 1, 1));
+        Data(tela, "Vencimento Fim", new DateTime(2030, 12, 31));
+        Clicar(tela, "Consultar");
+        Aviso("Nenhum lançamento em aberto encontrado para os filtros informados.");
     }
 
     [Fact]

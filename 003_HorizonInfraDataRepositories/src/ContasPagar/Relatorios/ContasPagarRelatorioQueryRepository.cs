@@ -54,6 +54,11 @@ namespace Horizon.Infra.Data.Repositories.ContasPagar.Relatorios
 
             foreach (var t in titulos)
             {
+                // Value limits are checked against the whole title's gross amount, not the
+                // prorated row amounts.
+                if (valorMinimo.HasValue && t.ValorBruto < valorMinimo.Value) continue;
+                if (valorMaximo.HasValue && t.ValorBruto > valorMaximo.Value) continue;
+
                 // Determine Agregate CC
                 var cc = t.RateiosCentrosCusto.OrderByDescending(r => r.Percentual).FirstOrDefault()?.CentroCusto?.Nome ?? "N/I";
                 // The filter keeps the whole title if any allocation matches, but the row still

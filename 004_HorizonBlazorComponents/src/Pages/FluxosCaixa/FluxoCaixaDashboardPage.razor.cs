@@ -81,22 +81,6 @@ public partial class FluxoCaixaDashboardPage : ComponentBase, IAsyncDisposable
 
     private async Task ConsultarAsync()
     {
-        if (graficos == null
-            || (!graficos.Mensal.Any()
-            && !graficos.PorPlanoFinanceiro.Any()
-            && !graficos.PorCentroCusto.Any()
-            && !graficos.PorCredor.Any()
-            && !graficos.PorCliente.Any()))
-        {
-            Snackbar.Add("Nenhum lançamento em aberto encontrado para os filtros informados.", Severity.Info);
-            graficos = null;
-            await JS.InvokeVoidAsync("fluxoCaixaCharts.destroy", "chartMensal");
-            await JS.InvokeVoidAsync("fluxoCaixaCharts.destroy", "chartPlano");
-            await JS.InvokeVoidAsync("fluxoCaixaCharts.destroy", "chartCentroCusto");
-            await JS.InvokeVoidAsync("fluxoCaixaCharts.destroy", "chartCredor");
-            await JS.InvokeVoidAsync("fluxoCaixaCharts.destroy", "chartCliente");
-        }
-
         // While this is true, both buttons are disabled, so a second query cannot start before
         // this one ends. The finally block resets it even after an error.
         carregando = true;

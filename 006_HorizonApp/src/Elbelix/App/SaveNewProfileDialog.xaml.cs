@@ -21,9 +21,9 @@ public partial class SaveNewProfileDialog : Window
         profilesModel = new ProfilesModel() {Profile = new()};
         profilesModel.Profile.Brightness = currentMonitorConfiguration.Brightness.Val;
         profilesModel.Profile.Contrast = currentMonitorConfiguration.Contrast.Val;
-        profilesModel.Profile.Red = currentMonitorConfiguration.Drive.Red.Val;
-        profilesModel.Profile.Green = currentMonitorConfiguration.Drive.Green.Val;
-        profilesModel.Profile.Blue = currentMonitorConfiguration.Drive.Blue.Val;
+        profilesModel.Profile.Red = currentMonitorConfiguration.Gain.Red.Val;
+        profilesModel.Profile.Green = currentMonitorConfiguration.Gain.Green.Val;
+        profilesModel.Profile.Blue = currentMonitorConfiguration.Gain.Blue.Val;
         InitializeComponent();
     }
     

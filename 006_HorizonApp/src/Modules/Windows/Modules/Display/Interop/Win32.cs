@@ -13,7 +13,7 @@ public static class Win32
 	/// later).
 	/// </summary>
 	[DllImport("uxtheme.dll", EntryPoint = "#138", SetLastError = true)]
-	[return: MarshalAs(UnmanagedType.Bool)]
+	[return: MarshalAs(UnmanagedType.U1)]
 	public static extern bool ShouldSystemUseDarkMode();
 
 	public static class User32
