@@ -31,7 +31,7 @@ public class ExtratoContaRelatorioExportService
                 // The sign is written explicitly: -12.5 gives "- 12.50" and 0 gives "+ 0.00". F2
                 // follows the current culture, so the decimal separator may be a comma.
                 string valStr = d.Valor >= 0 ? $"+ {d.Valor:F2}" : $"- {Math.Abs(d.Valor):F2}";
-                string saldoStr = d.Valor >= 0 ? $"+ {d.Valor:F2}" : $"- {Math.Abs(d.Valor):F2}";
+                string saldoStr = d.Saldo >= 0 ? $"+ {d.Saldo:F2}" : $"- {Math.Abs(d.Saldo):F2}";
                 sb.AppendLine($";;;;;;{d.Observacao};{valStr};{saldoStr}");
             }
             else
