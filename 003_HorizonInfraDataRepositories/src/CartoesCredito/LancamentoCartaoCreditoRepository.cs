@@ -121,7 +121,21 @@ namespace Horizon.Infra.Data.Repositories.CartoesCredito
 
                 // The balance moves by the difference between the stored and new values. For
                 // example, 80 changed to 100 adds 20.
-                if (original != null && cartao != null)
+                // When the charge moves to another card, the old card loses the stored value and
+                // the new card gains the new value.
+                if (original != null && original.CartaoCreditoId != lancamento.CartaoCreditoId)
+                {
+                    var cartaoAnterior = await context.CartoesCredito.FindAsync(original.CartaoCreditoId);
+                    if (cartaoAnterior != null)
+                    {
+                        cartaoAnterior.SaldoAtual -= original.Valor;
+                    }
+                    if (cartao != null)
+                    {
+                        cartao.SaldoAtual += lancamento.Valor;
+                    }
+                }
+                else if (original != null && cartao != null)
                 {
                     cartao.SaldoAtual -= original.Valor;
                     cartao.SaldoAtual += lancamento.Valor;
