@@ -149,9 +149,10 @@ public class ContasPagarRepository : IContasPagarRepository
                 var existingRetCount = existingTitulo.Retencoes?.Count ?? 0;
                 var newRetCount = titulo.Retencoes?.Count ?? 0;
 
-                // Only the total and count of withholdings are compared. A change that keeps both
-                // equal is accepted.
-                if (existingRetTotal != newRetTotal || existingRetCount != newRetCount)
+                // The total and count of withholdings and the net amount are compared. A change that
+                // keeps all three equal is accepted.
+                if (existingRetTotal != newRetTotal || existingRetCount != newRetCount ||
+                    existingTitulo.ValorLiquido != titulo.ValorLiquido)
                 {
                     throw new InvalidOperationException("Não é permitido adicionar, remover ou alterar o valor de Retenções e Descontos de um título que já possui parcelas baixadas (pagas).");
                 }
