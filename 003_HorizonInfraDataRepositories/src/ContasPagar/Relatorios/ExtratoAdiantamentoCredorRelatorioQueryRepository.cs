@@ -38,7 +38,16 @@ public class ExtratoAdiantamentoCredorRelatorioQueryRepository : IExtratoAdianta
 
         if (titularidadeId.HasValue) query = query.Where(b => b.Parcela.TituloPagar.TitularidadeId == titularidadeId.Value);
         if (centroCustoId.HasValue) query = query.Where(b => b.Parcela.TituloPagar.RateiosCentrosCusto.Any(r => r.CentroCustoId == centroCustoId.Value));
-        if (dataMovimentoInicio.HasValue) query = query.Where(b => b.DataBaixa >= dataMovimentoInicio.Value);
+        var saldosIniciais = new Dictionary<int, decimal>();
+        if (dataMovimentoInicio.HasValue)
+        {
+            saldosIniciais = await query
+                .Where(b => b.DataBaixa < dataMovimentoInicio.Value)
+                .GroupBy(b => b.Parcela.TituloPagar.CredorId)
+                .Select(g => new { CredorId = g.Key, Saldo = g.Sum(b => b.TipoBaixa == "Adiantamento" ? b.ValorLiquido : -b.ValorLiquido) })
+                .ToDictionaryAsync(x => x.CredorId, x => x.Saldo);
+            query = query.Where(b => b.DataBaixa >= dataMovimentoInicio.Value);
+        }
         // Both date bounds are inclusive; an end date at midnight excludes later entries on that
         // same day.
         if (dataMovimentoFim.HasValue) query = query.Where(b => b.DataBaixa <= dataMovimentoFim.Value);
@@ -48,9 +57,9 @@ public class ExtratoAdiantamentoCredorRelatorioQueryRepository : IExtratoAdianta
         var baixas = await query.OrderBy(b => b.DataBaixa).ThenBy(b => b.Id).ToListAsync();
 
         var extrato = new List<ExtratoAdiantamentoCredorDto>();
-        // Every balance starts at zero, so settlements before the start date are not carried in.
+        // Every balance starts from the net of settlements before the start date, or zero if none.
         // Duplicate creditor ids make ToDictionary throw.
-        var saldosPorCredor = credoresIds.ToDictionary(id => id, id => 0.00m);
+        var saldosPorCredor = credoresIds.ToDictionary(id => id, id => saldosIniciais.TryGetValue(id, out var saldoInicial) ? saldoInicial : 0.00m);
 
         foreach (var baixa in baixas)
         {
