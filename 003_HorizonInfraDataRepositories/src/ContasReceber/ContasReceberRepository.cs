@@ -142,8 +142,8 @@ namespace Horizon.Infra.Data.Repositories.ContasReceber
 
                 bool regenerarParcelas = true;
 
-                // Once any instalment is paid, the fields below and the retention total and count
-                // must match what is stored, otherwise the save is rejected.
+                // Once any instalment is paid, the fields below, the retention total and count and
+                // the net value must match what is stored, otherwise the save is rejected.
                 if (tituloBanco.Parcelas.Any(p => p.Quitada))
                 {
                     if (tituloBanco.ClienteId != titulo.ClienteId ||
@@ -163,7 +163,8 @@ namespace Horizon.Infra.Data.Repositories.ContasReceber
                     var countRetencoesBanco = tituloBanco.Retencoes?.Count ?? 0;
                     var countRetencoesNova = titulo.Retencoes?.Count ?? 0;
 
-                    if (somaRetencoesBanco != somaRetencoesNova || countRetencoesBanco != countRetencoesNova)
+                    if (somaRetencoesBanco != somaRetencoesNova || countRetencoesBanco != countRetencoesNova ||
+                        tituloBanco.ValorLiquido != titulo.ValorLiquido)
                     {
                         throw new InvalidOperationException("Não é permitido adicionar, remover ou alterar o valor de Retenções e Descontos de um título que já possui parcelas baixadas (pagas).");
                     }
