@@ -56,8 +56,19 @@ public class ExtratoAdiantamentoClienteRelatorioQueryRepository : IExtratoAdiant
             query = query.Where(b => b.Parcela.TituloReceber.RateiosCentrosCusto.Any(r => r.CentroCustoId == centroCustoId.Value));
         }
 
+        var saldosAnteriores = new Dictionary<int, decimal>();
         if (dataMovimentoInicio.HasValue)
         {
+            saldosAnteriores = await query
+                .Where(b => b.DataBaixa < dataMovimentoInicio.Value)
+                .GroupBy(b => b.Parcela.TituloReceber.ClienteId)
+                .Select(g => new
+                {
+                    ClienteId = g.Key,
+                    Saldo = g.Sum(b => b.TipoBaixa == "Adiantamento" ? b.ValorLiquido : -b.ValorLiquido)
+                })
+                .ToDictionaryAsync(x => x.ClienteId, x => x.Saldo);
+
             query = query.Where(b => b.DataBaixa >= dataMovimentoInicio.Value);
         }
 
@@ -74,9 +85,9 @@ public class ExtratoAdiantamentoClienteRelatorioQueryRepository : IExtratoAdiant
             .ToListAsync();
 
         var dtos = new List<ExtratoAdiantamentoClienteDto>();
-        // Every balance starts at zero. The query keeps only these customers, so the indexer below
+        // Every balance starts at the customer's balance before the start date, or zero. The query keeps only these customers, so the indexer below
         // always finds its key. Duplicate ids make ToDictionary throw.
-        var saldosPorCliente = clientesIds.ToDictionary(id => id, _ => 0m);
+        var saldosPorCliente = clientesIds.ToDictionary(id => id, id => saldosAnteriores.GetValueOrDefault(id));
 
         foreach (var baixa in baixas)
         {
