@@ -82,6 +82,9 @@ namespace Horizon.Infra.Data.Repositories.FormasPagamentoRecebimento
             if (parcela is null)
                 return Resultado.Falha("Parcela não encontrada.");
 
+            if (parcela.Quitada)
+                return Resultado.Falha("Parcela quitada não permite alterar a forma de pagamento.");
+
             // Net amount is the base plus increments minus discounts. For example, 100 + 5 - 10
             // gives 95.
             decimal valorLiquido = parcela.ValorParcela + parcela.ValorAcrescimoIncremental - parcela.ValorDescontoIncremental;
@@ -126,6 +129,9 @@ namespace Horizon.Infra.Data.Repositories.FormasPagamentoRecebimento
 
             if (parcela is null)
                 return Resultado.Falha("Parcela não encontrada.");
+
+            if (parcela.Quitada)
+                return Resultado.Falha("Parcela quitada não permite alterar a forma de recebimento.");
 
             decimal valorLiquido = parcela.ValorParcela + parcela.ValorAcrescimoIncremental - parcela.ValorDescontoIncremental;
             List<FormaPagamentoRecebimentoRateioCommand> lista = rateios.ToList();
