@@ -35,6 +35,7 @@ public class TarefaProjetoRepository : ITarefaProjetoRepository
         if (tarefa.Tipo == "Sintética")
         {
             tarefa.UnidadeMedidaId = null;
+            tarefa.UnidadeMedida = null;
             tarefa.Quantidade = 0;
             tarefa.ValorUnitario = 0;
         }
