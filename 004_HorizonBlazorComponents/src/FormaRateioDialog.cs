@@ -43,6 +43,7 @@ namespace Horizon.Blazor.Components
 
         private List<FormaPagamentoRecebimentoRateioCommand> Rateios = new();
         private FormaPagamentoRecebimentoRateioCommand NovoRateio = new();
+        private bool editando = false;
 
         private string? ErroMensagem = null;
         private bool salvando = false;
@@ -455,6 +456,7 @@ namespace Horizon.Blazor.Components
                 ChavePix = ChavePixPadrao,
                 Valor = ValorRestante > 0 ? ValorRestante : 0
             };
+            editando = false;
             CalcularPercentual();
         }
 
@@ -545,18 +547,25 @@ namespace Horizon.Blazor.Components
         private void EditarRateio(FormaPagamentoRecebimentoRateioCommand rateio)
         {
             ErroMensagem = null;
+            if (editando)
+            {
+                ErroMensagem = "Conclua a edição do rateio atual antes de editar outro.";
+                return;
+            }
             Rateios.Remove(rateio);
             NovoRateio = rateio;
+            editando = true;
         }
 
         /// <summary>
-        /// The form is reset so its default amount reflects the balance that was just freed.
-        /// Anything typed in the form is discarded.
+        /// Unless a part is under edit, the form is reset so its default amount reflects the
+        /// balance that was just freed, and anything typed in the form is discarded.
         /// </summary>
         private void RemoverRateio(FormaPagamentoRecebimentoRateioCommand rateio)
         {
             Rateios.Remove(rateio);
-            PrepararNovoRateio();
+            if (!editando)
+                PrepararNovoRateio();
         }
 
         private async Task SalvarAsync()
