@@ -889,13 +889,24 @@ public class BaixaTituloPagarPage : ComponentBase
         b.AddComponentParameter(2, "Label", rotulo);
         b.AddComponentParameter(3, "Variant", Variant.Outlined);
         b.AddComponentParameter(4, "Margin", Margin.Dense);
-        // The field is read-only, so the filter changes only through the search modal or the clear
-        // button. Each of those sets the id and the name together.
+        // The field is read-only, so the filter changes only through the search modal or the
+        // adornment, which clears a chosen filter. Each of those sets the id and the name together.
         b.AddComponentParameter(5, "ReadOnly", true);
         b.AddComponentParameter(6, "Adornment", Adornment.End);
-        b.AddComponentParameter(7, "AdornmentIcon", Icons.Material.Filled.Search);
+        b.AddComponentParameter(7, "AdornmentIcon",
+            string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
         b.AddComponentParameter(8, "OnAdornmentClick",
-            EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+            EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            {
+                if (string.IsNullOrEmpty(valor))
+                {
+                    AbrirPesquisa(tipo);
+                }
+                else
+                {
+                    LimparFiltro(tipo);
+                }
+            }));
         b.AddComponentParameter(9, "Clearable", true);
         b.AddComponentParameter(10, "OnClearButtonClick",
             EventCallback.Factory.Create<MouseEventArgs>(this, () => LimparFiltro(tipo)));
