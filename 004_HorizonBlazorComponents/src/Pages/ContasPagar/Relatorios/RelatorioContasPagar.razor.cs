@@ -210,11 +210,18 @@ namespace Horizon.Blazor.Components.Pages.ContasPagar.Relatorios
 				campo.AddComponentParameter(2, "Label", rotulo);
 				campo.AddComponentParameter(3, "Variant", Variant.Outlined);
 				// The text cannot be typed. A value is only set through the search popup and only
-				// removed by the clear button.
+				// removed by the adornment, which clears a chosen value since read-only fields hide
+				// the clear button.
 				campo.AddComponentParameter(4, "ReadOnly", true);
 				campo.AddComponentParameter(5, "Adornment", Adornment.End);
-				campo.AddComponentParameter(6, "AdornmentIcon", IconePesquisa);
-				campo.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+				campo.AddComponentParameter(6, "AdornmentIcon", string.IsNullOrEmpty(valor) ? IconePesquisa : Icons.Material.Filled.Clear);
+				campo.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+				{
+					if (string.IsNullOrEmpty(valor))
+						AbrirPesquisa(tipo);
+					else
+						limpar();
+				}));
 				campo.AddComponentParameter(8, "Clearable", true);
 				// limpar must reset both the ID and the shown name, so the field never shows a
 				// value the query is not using.
