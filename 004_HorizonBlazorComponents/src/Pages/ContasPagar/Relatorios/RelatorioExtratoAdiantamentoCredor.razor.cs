@@ -167,8 +167,16 @@ public class RelatorioExtratoAdiantamentoCredor : ComponentBase
         // together, through the modal or the clear button.
         builder.AddComponentParameter(4, "ReadOnly", true);
         builder.AddComponentParameter(5, "Adornment", Adornment.End);
-        builder.AddComponentParameter(6, "AdornmentIcon", IconePesquisa);
-        builder.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+        // With a value chosen, the adornment becomes the clear button, since read-only fields
+        // hide the built-in one.
+        builder.AddComponentParameter(6, "AdornmentIcon", string.IsNullOrEmpty(valor) ? IconePesquisa : Icons.Material.Filled.Clear);
+        builder.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+        {
+            if (string.IsNullOrEmpty(valor))
+                AbrirPesquisa(tipo);
+            else
+                limpar();
+        }));
         builder.AddComponentParameter(8, "Clearable", true);
         builder.AddComponentParameter(9, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, limpar));
         builder.CloseComponent();
