@@ -490,6 +490,13 @@ public class AbatimentoContasReceberPage : ComponentBase
     {
         // When the client filter is cleared, ClienteId is null and is passed through as null.
         creditos = await ClienteAdiantadoService.BuscarFiltradoAsync(filtro.ClienteId, null);
+
+        // The chosen period is applied in memory to the registration date, both ends inclusive.
+        if (filtro.DataInicio.HasValue)
+            creditos = creditos.Where(c => c.DataRegistro >= filtro.DataInicio.Value).ToList();
+
+        if (filtro.DataFim.HasValue)
+            creditos = creditos.Where(c => c.DataRegistro <= filtro.DataFim.Value).ToList();
     }
 
     /// <summary>
