@@ -134,6 +134,8 @@ namespace Horizon.Blazor.Components.Pages.ContasReceber
         private async Task AbrirFormularioNovo()
         {
             tituloAtual = new TituloReceber();
+            _bloquearCamposChave = false;
+            _bloqueioPorVazamento = false;
             // The next code is fetched when the form opens and shown read-only.
             tituloAtual.Codigo = await ContasReceberService.GerarProximoCodigoAsync();
             visaoAtual = VisaoAtiva.Cadastro;
@@ -647,7 +649,7 @@ namespace Horizon.Blazor.Components.Pages.ContasReceber
                         i.AddComponentParameter(3, "Variant", Variant.Outlined);
                         i.AddComponentParameter(4, "Margin", Margin.Dense);
                         i.AddComponentParameter(5, "Value", ret.Tipo);
-                        i.AddComponentParameter(6, "ValueChanged", EventCallback.Factory.Create<string>(this, v => ret.Tipo = v));
+                        i.AddComponentParameter(6, "ValueChanged", EventCallback.Factory.Create<string>(this, v => { ret.Tipo = v; RecalcularTotais(); }));
                         i.AddAttribute(7, "ChildContent", (RenderFragment)(s =>
                         {
                             AddOpcao(s, 0, "Desconto", "Desconto Geral");
