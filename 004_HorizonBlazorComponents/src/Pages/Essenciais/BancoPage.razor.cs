@@ -468,8 +468,8 @@ public class BancoPage : ComponentBase
             // tags are fixed text.
             await DialogService.ShowMessageBoxAsync(
                 "Exclusão Bloqueada",
-                (MarkupString)$"O banco <strong>{WebUtility.HtmlEncode(bancoSelecionado.CodigoNome)}</strong> não pode ser excluído pois existem contas bancárias ou cartões de crédito vinculados a ele." +
-                "<br/><br/><span class='text-muted small'>Dica: Considere inativar o cadastro em vez de excluí-lo.</span>",
+                (MarkupString)($"O banco <strong>{WebUtility.HtmlEncode(bancoSelecionado.CodigoNome)}</strong> não pode ser excluído pois existem contas bancárias ou cartões de crédito vinculados a ele." +
+                "<br/><br/><span class='text-muted small'>Dica: Considere inativar o cadastro em vez de excluí-lo.</span>"),
             yesText: "Entendi");
 
             // Stops after the message box, so no confirmation dialog is shown for a blocked bank.
