@@ -502,6 +502,7 @@ public class ClientePage : ComponentBase
             NomeFantasia = clienteSelecionado.NomeFantasia,
             RgInscricaoEstadual = clienteSelecionado.RgInscricaoEstadual,
             Celular = clienteSelecionado.Celular,
+            Cep = clienteSelecionado.Cep,
             Logradouro = clienteSelecionado.Logradouro,
             Numero = clienteSelecionado.Numero,
             Complemento = clienteSelecionado.Complemento,
