@@ -493,6 +493,7 @@ public class CredorPage : ComponentBase
             NomeFantasia = credorSelecionado.NomeFantasia,
             RgInscricaoEstadual = credorSelecionado.RgInscricaoEstadual,
             Celular = credorSelecionado.Celular,
+            Cep = credorSelecionado.Cep,
             Logradouro = credorSelecionado.Logradouro,
             Numero = credorSelecionado.Numero,
             Complemento = credorSelecionado.Complemento,
