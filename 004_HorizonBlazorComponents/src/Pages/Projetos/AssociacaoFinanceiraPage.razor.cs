@@ -100,10 +100,18 @@ namespace Horizon.Blazor.Components.Pages.Projetos
         /// </summary>
         private async void CarregarTarefasAnaliticas(int projetoId)
         {
-            var tarefas = await TarefaService.ObterPorProjetoAsync(projetoId);
-            listaTarefas = tarefas.Where(t => t.Tipo == "Analítica").ToList();
-            visaoAtual = Visao.Tarefas;
-            StateHasChanged();
+            try
+            {
+                var tarefas = await TarefaService.ObterPorProjetoAsync(projetoId);
+                if (projetoSelecionado?.Id != projetoId) return;
+                listaTarefas = tarefas.Where(t => t.Tipo == "Analítica").ToList();
+                visaoAtual = Visao.Tarefas;
+                StateHasChanged();
+            }
+            catch (Exception ex)
+            {
+                Snackbar.Add($"Erro: {ex.Message}", Severity.Error);
+            }
         }
 
         private async Task SelecionarTarefaAsync(TarefaProjeto tar)
