@@ -6,20 +6,20 @@ namespace Horizon.App.Modules.Windows.Modules.Display.Wrapper
     public static class MinMaxValExtensions
     {
         /// <summary>
-        /// Each property read calls Update, so this fetches fresh values twice. If Max equals Min,
+        /// Each property read calls Update, so this fetches fresh values four times. If Max equals Min,
         /// the divisor is zero and the result is infinity or NaN.
         /// </summary>
         public static double MinMaxValToPercent(this MinMaxVal<uint> v)
         {
-            return (double)v.Val / (v.Max - v.Min);
+            return ((double)v.Val - v.Min) / (v.Max - v.Min);
         }
 
         /// <summary>
-        /// Math.Round rounds halves to even. With a range of 5 and p = 0.5, 2.5 becomes 2.
+        /// Math.Round rounds halves to even. With a range of 0 to 5 and p = 0.5, 2.5 becomes 2.
         /// </summary>
         public static uint ValFromPercent(this MinMaxVal<uint> v, double p)
         {
-            return (uint)Math.Round((v.Max - v.Min) * p);
+            return (uint)Math.Round(v.Min + (v.Max - v.Min) * p);
         }
     }
 
