@@ -19,8 +19,8 @@ namespace Horizon.App
         public List<Profiles> Profiles = new List<Profiles>();
         ResXResourceWriter resxWriter = new ResXResourceWriter(Paths.ProfilesResourcesPath);
         /// <summary>
-        /// Shared by the constructor and GetSelectedProfile; every foreach over it reads the file
-        /// again.
+        /// Shared by the constructor and GetSelectedProfile; GetSelectedProfile replaces it before
+        /// reading so that it sees the current file.
         /// </summary>
         ResXResourceReader resxReader = new ResXResourceReader(Paths.ProfilesResourcesPath);
 
@@ -121,7 +121,8 @@ namespace Horizon.App
         #endregion
         /// <summary>
         /// Rejects a name that is already used, compared exactly and case-sensitively. Otherwise it
-        /// assigns an Id, adds the profile and rewrites the file with the "Profiles" key only.
+        /// assigns an Id, adds the profile and rewrites the file with the "Profiles" key and any
+        /// stored selected Id.
         /// </summary>
         public StatusModel CreateProfile(ProfilesModel profileToAdd)
         {
@@ -142,8 +143,11 @@ namespace Horizon.App
                     Profiles.Add(profileToAdd.Profile);
                     // Re-sorting keeps the Last() rule above valid for the next create.
                     Profiles = Profiles.OrderBy(p => p.Id).ToList();
+                    var storedSelectedId = ReadSelectedProfileId();
                     using (var resxRWriter = new ResXResourceWriter(Paths.ProfilesResourcesPath))
                     {
+                        if (storedSelectedId != null)
+                            resxRWriter.AddResource("SelectedProfileId", storedSelectedId);
                         resxRWriter.AddResource("Profiles", Newtonsoft.Json.JsonConvert.SerializeObject(Profiles));
                     }
                     Logger.LogMessage("CreateProfile", $"Profile {profileToAdd.Profile.Name} added successfuly");
@@ -247,6 +251,7 @@ namespace Horizon.App
             try
             {
                 var selectedProfileId = -1;
+                resxReader = new ResXResourceReader(Paths.ProfilesResourcesPath);
                 foreach (System.Collections.DictionaryEntry de in resxReader)
                 {
                     if (((string)de.Key).StartsWith("SelectedProfileId"))
@@ -323,8 +328,11 @@ namespace Horizon.App
                         Profiles.FirstOrDefault(p => p.Id == profileToEdit.Profile.Id).Green = profileToEdit.Profile.Green;
                         Profiles.FirstOrDefault(p => p.Id == profileToEdit.Profile.Id).Blue = profileToEdit.Profile.Blue;
                         Profiles = Profiles.OrderBy(p => p.Id).ToList();
+                        var storedSelectedId = ReadSelectedProfileId();
                         using (var resxRWriter = new ResXResourceWriter(Paths.ProfilesResourcesPath))
                         {
+                            if (storedSelectedId != null)
+                                resxRWriter.AddResource("SelectedProfileId", storedSelectedId);
                             resxRWriter.AddResource("Profiles", Newtonsoft.Json.JsonConvert.SerializeObject(Profiles));
                         }
                         Logger.LogMessage("EditProfile", $"Profile {profileToEdit.Profile.Name} edited successfuly");
@@ -396,6 +404,25 @@ namespace Horizon.App
 
         #endregion
         #endregion
+        private string ReadSelectedProfileId()
+        {
+            try
+            {
+                using (var reader = new ResXResourceReader(Paths.ProfilesResourcesPath))
+                {
+                    foreach (System.Collections.DictionaryEntry de in reader)
+                    {
+                        if (((string)de.Key).StartsWith("SelectedProfileId"))
+                            return de.Value.ToString();
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+            return null;
+        }
+
         public void Dispose()
         {
         }
