@@ -15,9 +15,8 @@ namespace Horizon.App.Registration
 {
     public partial class Registration : Window
     {
-        public Registration()
+        public Registration() : this(false)
         {
-            InitializeComponent();
         }
         public Registration(bool hasOwner = false)
         {
