@@ -2,6 +2,7 @@ using HorizonApplication.Utilities;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Interop;
+using System.Windows.Media;
 using Forms = System.Windows.Forms;
 
 namespace Horizon.App.Services
@@ -17,8 +18,12 @@ namespace Horizon.App.Services
         {
             // Screen.FromHandle picks the monitor that holds the largest part of the window.
             Forms.Screen screen = Forms.Screen.FromHandle(new WindowInteropHelper(window).Handle);
-            window.Left = screen.Bounds.X + (screen.Bounds.Width - window.ActualWidth) / 2 + horizontalShift;
-            window.Top = screen.Bounds.Y + (screen.Bounds.Height - window.ActualHeight) / 2 + verticalShift;
+            PresentationSource source = PresentationSource.FromVisual(window);
+            Matrix fromDevice = source?.CompositionTarget?.TransformFromDevice ?? Matrix.Identity;
+            Point topLeft = fromDevice.Transform(new Point(screen.Bounds.Left, screen.Bounds.Top));
+            Point bottomRight = fromDevice.Transform(new Point(screen.Bounds.Right, screen.Bounds.Bottom));
+            window.Left = topLeft.X + (bottomRight.X - topLeft.X - window.ActualWidth) / 2 + horizontalShift;
+            window.Top = topLeft.Y + (bottomRight.Y - topLeft.Y - window.ActualHeight) / 2 + verticalShift;
         }
     }
 }
