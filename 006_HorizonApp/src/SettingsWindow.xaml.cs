@@ -404,12 +404,11 @@ namespace Horizon.App
             this.isSettingsApplied = false;
         }
         /// <summary>
-        /// This runs from the brightness timer. Any hardware write clears selectedModeId, so a
-        /// later Apply records no profile unless a profile is chosen again.
+        /// This runs from the brightness timer. Slider changes clear selectedModeId in their
+        /// ValueChanged handlers, so a later Apply records no profile unless a profile is chosen again.
         /// </summary>
         private void ApplyBrightness_Runtime()
         {
-            this.selectedModeId = -1;
             this.BrightnessTextBox.Text = ((int)this.BrightnessSlider.Value).ToString();
             var brightnessErrorResult = this._currentMonitorConfiguration.SetMonitorBrightness((uint)this.BrightnessSlider.Value);
             if (brightnessErrorResult.ErrorCode != 0)
@@ -428,7 +427,6 @@ namespace Horizon.App
         }
         private void ApplyContrast_Runtime()
         {
-            this.selectedModeId = -1;
             this.ContrastTextBox.Text = ((int)this.ContrastSlider.Value).ToString();
             var contrastErrorResult = this._currentMonitorConfiguration.SetMonitorContrast((uint)this.ContrastSlider.Value);
             if (contrastErrorResult.ErrorCode != 0)
@@ -452,7 +450,6 @@ namespace Horizon.App
         /// </summary>
         private void ApplyRedHue_Runtime()
         {
-            this.selectedModeId = -1;
             this.RedTextBox.Text = ((int)this.RedHueSlider.Value).ToString();
 
             if (((RedHueSlider.Value + GreenHueSlider.Value) / 2) < 5)
@@ -494,7 +491,6 @@ namespace Horizon.App
         /// </summary>
         private void ApplyGreenHue_Runtime()
         {
-            this.selectedModeId = -1;
             this.GreenTextBox.Text = ((int)this.GreenHueSlider.Value).ToString();
 
             if (((GreenHueSlider.Value + RedHueSlider.Value) / 2) < 5)
@@ -534,7 +530,6 @@ namespace Horizon.App
         /// </summary>
         private void ApplyBlueHue_Runtime()
         {
-            this.selectedModeId = -1;
             this.BlueTextBox.Text = ((int)this.BlueHueSlider.Value).ToString();
 
             if (((BlueHueSlider.Value + RedHueSlider.Value) / 2) < 5)
@@ -575,6 +570,7 @@ namespace Horizon.App
         /// </summary>
         private void BrightnessSlider_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            this.selectedModeId = -1;
             BrightnessTextBox.Text = ((int)e.NewValue).ToString();
             BrightnessTimer.Stop();
             BrightnessTimer.Start();
@@ -583,6 +579,7 @@ namespace Horizon.App
 
         private void ContrastSlider_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            this.selectedModeId = -1;
             ContrastTextBox.Text = ((int)e.NewValue).ToString();
             ContrastTimer.Stop();
             ContrastTimer.Start();
@@ -590,6 +587,7 @@ namespace Horizon.App
 
         private void RedHueSlider_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            this.selectedModeId = -1;
             RedTextBox.Text = ((int)e.NewValue).ToString();
             RedHueTimer.Stop();
             RedHueTimer.Start();
@@ -597,6 +595,7 @@ namespace Horizon.App
 
         private void GreenHueSlider_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            this.selectedModeId = -1;
             GreenTextBox.Text = ((int)e.NewValue).ToString();
             GreenHueTimer.Stop();
             GreenHueTimer.Start();
@@ -604,6 +603,7 @@ namespace Horizon.App
 
         private void BlueHueSlider_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            this.selectedModeId = -1;
             BlueTextBox.Text = ((int)e.NewValue).ToString();
             BlueHueTimer.Stop();
             BlueHueTimer.Start();
@@ -751,8 +751,7 @@ namespace Horizon.App
 
             CurrentProfileLabel.Content = profile.Name;
 
-            // This Id is overwritten with -1 when the debounced runtime writes run, as each
-            // Apply_*_Runtime resets it.
+            // The slider changes above reset this Id to -1, so it is set again after them.
             selectedModeId = profile.Id;
         }
         /// <summary>
@@ -1636,12 +1635,12 @@ namespace Horizon.App
         }
 
         /// <summary>
-        /// The updater is started by a relative file name, so it resolves against the process
-        /// working directory. The app then exits so the updater can proceed.
+        /// The updater is started from the application's base directory. The app then exits so
+        /// the updater can proceed.
         /// </summary>
         private void UpdateBtn_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start("HorizonUpdater.exe");
+            Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HorizonUpdater.exe"));
             Application.Current.Shutdown();
         }
 
