@@ -82,6 +82,7 @@ namespace Horizon.App.WallpapersPack.UserControls
                 horizonMessageBox.Owner = _ownerWindow.Owner;
                 horizonMessageBox.ShowDialog();
                 UpdateDownloadProgress(0);
+                SetButtonToDownloadBtn();
             }
         }
         /// <summary>
