@@ -31,7 +31,7 @@ namespace HorizonApplication.Services
                 createdUser.UserName = guarantee.Email.Split('@')[0];
                 // Throws on empty first or last name or a null email, which lands in the catch.
                 // GetInt32 excludes the upper bound, giving 1000 to 9998.
-                createdUser.Password = guarantee.FirstName.Substring(0,1) + guarantee.LastName.Substring(0, 1) + RandomNumberGenerator.GetInt32(1000, 9999).ToString();
+                createdUser.Password = guarantee.FirstName.Substring(0,1) + guarantee.LastName.Substring(0, 1) + CreateRandomToken(16) + RandomNumberGenerator.GetInt32(1000, 9999).ToString();
 
                 createdUser.Id = 0;
                 //if wordpress create user failed or user exists
@@ -49,6 +49,17 @@ namespace HorizonApplication.Services
             }
 
             return createdUser;
+        }
+
+        private static string CreateRandomToken(int length)
+        {
+            const string chars = "ABCDEFGHJKLMNPQRSTUVWXYZabcdefghijkmnopqrstuvwxyz23456789";
+            var result = new char[length];
+            for (int i = 0; i < length; i++)
+            {
+                result[i] = chars[RandomNumberGenerator.GetInt32(chars.Length)];
+            }
+            return new string(result);
         }
     }
 }
