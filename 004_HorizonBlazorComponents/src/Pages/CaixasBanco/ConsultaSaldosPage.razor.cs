@@ -175,12 +175,18 @@ public class ConsultaSaldosPage : ComponentBase
             campo.AddComponentParameter(2, "Label", rotulo);
             campo.AddComponentParameter(3, "Variant", Variant.Outlined);
             // The field is read-only: its value is set only by a modal selection or cleared by the
-            // clear button.
+            // adornment once a value is chosen, since read-only fields hide the clear button.
             campo.AddComponentParameter(4, "ReadOnly", true);
             campo.AddComponentParameter(5, "Margin", Margin.Dense);
             campo.AddComponentParameter(6, "Adornment", Adornment.End);
-            campo.AddComponentParameter(7, "AdornmentIcon", Icons.Material.Filled.Search);
-            campo.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+            campo.AddComponentParameter(7, "AdornmentIcon", string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
+            campo.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            {
+                if (string.IsNullOrEmpty(valor))
+                    AbrirPesquisa(tipo);
+                else
+                    limpar();
+            }));
             campo.AddComponentParameter(9, "Clearable", true);
             campo.AddComponentParameter(10, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, limpar));
             campo.CloseComponent();

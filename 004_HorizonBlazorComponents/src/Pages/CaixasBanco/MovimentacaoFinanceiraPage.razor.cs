@@ -619,8 +619,14 @@ public class MovimentacaoFinanceiraPage : ComponentBase
         // Read-only so a value enters only through the search modal.
         b.AddComponentParameter(5, "ReadOnly", true);
         b.AddComponentParameter(6, "Adornment", Adornment.End);
-        b.AddComponentParameter(7, "AdornmentIcon", Icons.Material.Filled.Search);
-        b.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, abrir));
+        b.AddComponentParameter(7, "AdornmentIcon", limpar == null || string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
+        b.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, async () =>
+        {
+            if (limpar == null || string.IsNullOrEmpty(valor))
+                await abrir();
+            else
+                limpar();
+        }));
         if (limpar != null)
         {
             b.AddComponentParameter(9, "Clearable", true);

@@ -301,15 +301,22 @@ namespace Horizon.Blazor.Components.Pages.CartoesCredito
                 {
                     item.OpenComponent<MudTextField<string>>(0);
                     // The field is read-only, so the card text only changes through the modal pick
-                    // or the clear button.
+                    // or the adornment, which clears a chosen card since read-only fields hide the
+                    // clear button.
                     item.AddComponentParameter(1, "Value", filtro.CartaoApelido);
                     item.AddComponentParameter(2, "Label", "Cartão de Crédito");
                     item.AddComponentParameter(3, "Variant", Variant.Outlined);
                     item.AddComponentParameter(4, "Margin", Margin.Dense);
                     item.AddComponentParameter(5, "ReadOnly", true);
                     item.AddComponentParameter(6, "Adornment", Adornment.End);
-                    item.AddComponentParameter(7, "AdornmentIcon", Icons.Material.Filled.Search);
-                    item.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(TipoPesquisa.Cartao)));
+                    item.AddComponentParameter(7, "AdornmentIcon", string.IsNullOrEmpty(filtro.CartaoApelido) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
+                    item.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+                    {
+                        if (string.IsNullOrEmpty(filtro.CartaoApelido))
+                            AbrirPesquisa(TipoPesquisa.Cartao);
+                        else
+                            LimparFiltro(TipoPesquisa.Cartao);
+                    }));
                     item.AddComponentParameter(9, "Clearable", true);
                     item.AddComponentParameter(10, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => LimparFiltro(TipoPesquisa.Cartao)));
                     item.AddComponentParameter(11, "Placeholder", "Todos os Cartões");

@@ -442,7 +442,8 @@ namespace Horizon.Blazor.Components.Pages.ContasPagar
 
         /// <summary>
         /// The field is read-only, so its value can only come from the search modal. Only the
-        /// Consulta filter offers a clear button; in the form a choice can only be replaced by
+        /// Consulta filter can be cleared, through the adornment once a value is chosen, since
+        /// read-only fields hide the clear button; in the form a choice can only be replaced by
         /// another.
         /// </summary>
         private void AdicionarCampoPesquisa(RenderTreeBuilder builder, string valor, string rotulo, TipoPesquisa tipo, bool filtroConsulta)
@@ -455,8 +456,14 @@ namespace Horizon.Blazor.Components.Pages.ContasPagar
                 builder.AddComponentParameter(4, "Margin", Margin.Dense);
             builder.AddComponentParameter(5, "ReadOnly", true);
             builder.AddComponentParameter(6, "Adornment", Adornment.End);
-            builder.AddComponentParameter(7, "AdornmentIcon", IconePesquisa);
-            builder.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+            builder.AddComponentParameter(7, "AdornmentIcon", !filtroConsulta || string.IsNullOrEmpty(valor) ? IconePesquisa : Icons.Material.Filled.Clear);
+            builder.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            {
+                if (!filtroConsulta || string.IsNullOrEmpty(valor))
+                    AbrirPesquisa(tipo);
+                else
+                    LimparFiltro();
+            }));
             if (filtroConsulta)
             {
                 builder.AddComponentParameter(9, "Clearable", true);

@@ -892,13 +892,19 @@ public class AcrescimosDescontosPagarPage : ComponentBase
         builder.AddComponentParameter(2, "Label", label);
         builder.AddComponentParameter(3, "Variant", Variant.Outlined);
         builder.AddComponentParameter(4, "Margin", Margin.Dense);
-        // The field is read-only, so a value can come only from the modal. The clear button resets
-        // it through limpar.
+        // The field is read-only, so a value can come only from the modal. Once a value is chosen,
+        // the adornment resets it through limpar, since read-only fields hide the clear button.
         builder.AddComponentParameter(5, "ReadOnly", true);
         builder.AddComponentParameter(6, "Disabled", desabilitado);
         builder.AddComponentParameter(7, "Adornment", Adornment.End);
-        builder.AddComponentParameter(8, "AdornmentIcon", Icons.Material.Filled.Search);
-        builder.AddComponentParameter(9, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, abrir));
+        builder.AddComponentParameter(8, "AdornmentIcon", string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
+        builder.AddComponentParameter(9, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+        {
+            if (string.IsNullOrEmpty(valor))
+                abrir();
+            else
+                limpar();
+        }));
         builder.AddComponentParameter(10, "Clearable", true);
         builder.AddComponentParameter(11, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, limpar));
         builder.CloseComponent();

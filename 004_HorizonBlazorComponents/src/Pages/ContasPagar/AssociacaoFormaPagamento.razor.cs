@@ -661,8 +661,14 @@ public class AssociacaoFormaPagamentoPage : ComponentBase
             b.AddComponentParameter(8, "Margin", Margin.Dense);
             b.AddComponentParameter(9, "ReadOnly", true);
             b.AddComponentParameter(10, "Adornment", Adornment.End);
-            b.AddComponentParameter(11, "AdornmentIcon", Icons.Material.Filled.Search);
-            b.AddComponentParameter(12, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+            b.AddComponentParameter(11, "AdornmentIcon", string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
+            b.AddComponentParameter(12, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            {
+                if (string.IsNullOrEmpty(valor))
+                    AbrirPesquisa(tipo);
+                else
+                    LimparFiltro(tipo);
+            }));
             b.AddComponentParameter(13, "Clearable", true);
             b.AddComponentParameter(14, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => LimparFiltro(tipo)));
             b.CloseComponent();

@@ -237,8 +237,14 @@ namespace Horizon.Blazor.Components.Pages.ContasPagar
                 campo.AddComponentParameter(4, "Margin", Margin.Dense);
                 campo.AddComponentParameter(5, "ReadOnly", true);
                 campo.AddComponentParameter(6, "Adornment", Adornment.End);
-                campo.AddComponentParameter(7, "AdornmentIcon", IconeBusca);
-                campo.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+                campo.AddComponentParameter(7, "AdornmentIcon", string.IsNullOrEmpty(valor) ? IconeBusca : Icons.Material.Filled.Clear);
+                campo.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+                {
+                    if (string.IsNullOrEmpty(valor))
+                        AbrirPesquisa(tipo);
+                    else
+                        LimparFiltro(tipo);
+                }));
                 campo.AddComponentParameter(9, "Clearable", true);
                 campo.AddComponentParameter(10, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => LimparFiltro(tipo)));
                 campo.CloseComponent();

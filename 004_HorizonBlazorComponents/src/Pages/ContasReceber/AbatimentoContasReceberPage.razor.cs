@@ -434,13 +434,20 @@ public class AbatimentoContasReceberPage : ComponentBase
         builder.AddComponentParameter(3, "Variant", Variant.Outlined);
         if (filtroConsulta)
             builder.AddComponentParameter(4, "Margin", Margin.Dense);
-        // The field is read-only, so its value changes only through a modal selection or the clear
+        // The field is read-only, so its value changes only through a modal selection or, on the
+        // filter, the adornment, which clears a chosen value since read-only fields hide the clear
         // button.
         builder.AddComponentParameter(5, "ReadOnly", true);
         builder.AddComponentParameter(6, "Adornment", Adornment.End);
-        builder.AddComponentParameter(7, "AdornmentIcon", Icons.Material.Filled.Search);
+        builder.AddComponentParameter(7, "AdornmentIcon", !filtroConsulta || string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
         // The closure captures tipo, so each field opens the modal for its own kind of search.
-        builder.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+        builder.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+        {
+            if (!filtroConsulta || string.IsNullOrEmpty(valor))
+                AbrirPesquisa(tipo);
+            else
+                LimparFiltro();
+        }));
         if (filtroConsulta)
         {
             builder.AddComponentParameter(9, "Clearable", true);

@@ -210,7 +210,7 @@ namespace Horizon.Blazor.Components.Pages.ContasReceber
         }
 
         /// <summary>
-        /// Campo somente leitura que abre a pesquisa genérica pelo ícone e limpa o filtro pelo botão de limpar
+        /// Campo somente leitura que abre a pesquisa genérica pelo ícone e limpa o filtro pelo mesmo ícone quando preenchido
         /// </summary>
         private void RenderCampoPesquisa(RenderTreeBuilder builder, string rotulo, string valor, TipoPesquisa tipo)
         {
@@ -220,13 +220,20 @@ namespace Horizon.Blazor.Components.Pages.ContasReceber
             builder.AddComponentParameter(3, "Variant", Variant.Outlined);
             builder.AddComponentParameter(4, "Margin", Margin.Dense);
             // The field is read-only and has no ValueChanged, so its text changes only through a
-            // lookup selection or the clear button.
+            // lookup selection or the adornment, which clears a chosen value since read-only fields
+            // hide the clear button.
             builder.AddComponentParameter(5, "ReadOnly", true);
             builder.AddComponentParameter(6, "Adornment", Adornment.End);
-            builder.AddComponentParameter(7, "AdornmentIcon", IconePesquisa);
+            builder.AddComponentParameter(7, "AdornmentIcon", string.IsNullOrEmpty(valor) ? IconePesquisa : Icons.Material.Filled.Clear);
             // The lambda captures tipo, so each of the three fields opens and clears its own
             // lookup.
-            builder.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+            builder.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            {
+                if (string.IsNullOrEmpty(valor))
+                    AbrirPesquisa(tipo);
+                else
+                    LimparFiltro(tipo);
+            }));
             builder.AddComponentParameter(9, "Clearable", true);
             builder.AddComponentParameter(10, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => LimparFiltro(tipo)));
             builder.CloseComponent();

@@ -984,10 +984,16 @@ namespace Horizon.Blazor.Components.Pages.ContasReceber
             b.AddComponentParameter(5, "ReadOnly", true);
             b.AddComponentParameter(6, "Disabled", desabilitado);
             b.AddComponentParameter(7, "Adornment", Adornment.End);
-            b.AddComponentParameter(8, "AdornmentIcon", Icons.Material.Filled.Search);
-            b.AddComponentParameter(9, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, abrir));
-            // The clear button appears only where a clear action is passed, which is the filter
-            // fields.
+            b.AddComponentParameter(8, "AdornmentIcon", limpar == null || string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
+            b.AddComponentParameter(9, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            {
+                if (limpar == null || string.IsNullOrEmpty(valor))
+                    abrir();
+                else
+                    limpar();
+            }));
+            // The clear button is set only where a clear action is passed, which is the filter
+            // fields; read-only hides it, so there the adornment clears a chosen value.
             if (limpar != null)
             {
                 b.AddComponentParameter(10, "Clearable", true);

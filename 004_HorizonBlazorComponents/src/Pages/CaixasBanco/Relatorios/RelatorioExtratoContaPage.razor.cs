@@ -151,8 +151,14 @@ public class RelatorioExtratoContaPage : ComponentBase
             item.AddComponentParameter(7, "Variant", Variant.Outlined);
             item.AddComponentParameter(8, "ReadOnly", true);
             item.AddComponentParameter(9, "Adornment", Adornment.End);
-            item.AddComponentParameter(10, "AdornmentIcon", Icons.Material.Filled.Search);
-            item.AddComponentParameter(11, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+            item.AddComponentParameter(10, "AdornmentIcon", string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
+            item.AddComponentParameter(11, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            {
+                if (string.IsNullOrEmpty(valor))
+                    AbrirPesquisa(tipo);
+                else
+                    limpar();
+            }));
             item.AddComponentParameter(12, "Clearable", true);
             item.AddComponentParameter(13, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, limpar));
             item.CloseComponent();

@@ -214,13 +214,19 @@ namespace Horizon.Blazor.Components.Pages.CaixasBanco.Relatorios
             builder.AddComponentParameter(3, "Variant", Variant.Outlined);
             builder.AddComponentParameter(4, "ReadOnly", true);
             builder.AddComponentParameter(5, "Adornment", Adornment.End);
-            builder.AddComponentParameter(6, "AdornmentIcon", Icons.Material.Filled.Search);
+            builder.AddComponentParameter(6, "AdornmentIcon", string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
             // Sequence 7 may be skipped when nothing is passed, because sequence numbers only need
             // to rise, not be contiguous.
             if (desabilitado.HasValue)
                 builder.AddComponentParameter(7, "Disabled", desabilitado.Value);
             // Each field captures its own tipo, so the adornment opens the matching lookup.
-            builder.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+            builder.AddComponentParameter(8, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            {
+                if (string.IsNullOrEmpty(valor))
+                    AbrirPesquisa(tipo);
+                else
+                    limpar();
+            }));
             builder.AddComponentParameter(9, "Clearable", true);
             builder.AddComponentParameter(10, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, limpar));
             builder.CloseComponent();

@@ -143,8 +143,14 @@ namespace Horizon.Blazor.Components.Pages.ContasPagar.Relatorios
             builder.AddComponentParameter(3, "Variant", Variant.Outlined);
             builder.AddComponentParameter(4, "ReadOnly", true);
             builder.AddComponentParameter(5, "Adornment", Adornment.End);
-            builder.AddComponentParameter(6, "AdornmentIcon", Icons.Material.Filled.Search);
-            builder.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+            builder.AddComponentParameter(6, "AdornmentIcon", string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
+            builder.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            {
+                if (string.IsNullOrEmpty(valor))
+                    AbrirPesquisa(tipo);
+                else
+                    limpar();
+            }));
             builder.AddComponentParameter(8, "Clearable", true);
             builder.AddComponentParameter(9, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, limpar));
             builder.CloseComponent();

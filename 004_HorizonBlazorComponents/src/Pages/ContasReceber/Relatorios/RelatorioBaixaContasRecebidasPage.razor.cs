@@ -178,10 +178,16 @@ namespace Horizon.Blazor.Components.Pages.ContasReceber.Relatorios
             b.AddComponentParameter(3, "Variant", Variant.Outlined);
             b.AddComponentParameter(4, "ReadOnly", true);
             b.AddComponentParameter(5, "Adornment", Adornment.End);
-            b.AddComponentParameter(6, "AdornmentIcon", IconePesquisa);
+            b.AddComponentParameter(6, "AdornmentIcon", string.IsNullOrEmpty(valor) ? IconePesquisa : Icons.Material.Filled.Clear);
             // The lambda captures tipo per field, so each adornment opens the search for its own
             // entity.
-            b.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+            b.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            {
+                if (string.IsNullOrEmpty(valor))
+                    AbrirPesquisa(tipo);
+                else
+                    limpar();
+            }));
             b.AddComponentParameter(8, "Clearable", true);
             b.AddComponentParameter(9, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, limpar));
             b.CloseComponent();

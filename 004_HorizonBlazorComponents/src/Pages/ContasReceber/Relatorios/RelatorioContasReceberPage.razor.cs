@@ -165,7 +165,8 @@ public class RelatorioContasReceberPage : ComponentBase
 
     /// <summary>
     /// Builds one read-only lookup field. Its text changes only through a pick in the search modal
-    /// or the clear button, so the Id and the name shown in the filter always change together.
+    /// or the adornment, which clears a chosen value since read-only fields hide the clear button,
+    /// so the Id and the name shown in the filter always change together.
     /// </summary>
     private void AdicionarCampoPesquisa(RenderTreeBuilder builder, int sequencia, string rotulo, string valor, TipoPesquisa tipo, Action limpar)
     {
@@ -184,10 +185,16 @@ public class RelatorioContasReceberPage : ComponentBase
             item.AddComponentParameter(3, "Variant", Variant.Outlined);
             item.AddComponentParameter(4, "ReadOnly", true);
             item.AddComponentParameter(5, "Adornment", Adornment.End);
-            item.AddComponentParameter(6, "AdornmentIcon", Icons.Material.Filled.Search);
+            item.AddComponentParameter(6, "AdornmentIcon", string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
             // The lambda captures this call's tipo, so each search icon opens the modal for its
             // own list.
-            item.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+            item.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+            {
+                if (string.IsNullOrEmpty(valor))
+                    AbrirPesquisa(tipo);
+                else
+                    limpar();
+            }));
             item.AddComponentParameter(8, "Clearable", true);
             // The clear button must reset both the Id and the name. Clearing only the text would
             // leave the old Id in the query.

@@ -149,7 +149,8 @@ public class RelatorioExtratoAdiantamentoCliente : ComponentBase
 
     /// <summary>
     /// The field is read-only, so a value can only come from the search modal and leave through the
-    /// clear button. This keeps the id and the shown name set together.
+    /// adornment, which clears a chosen value since read-only fields hide the clear button. This
+    /// keeps the id and the shown name set together.
     /// </summary>
     private void RenderCampoPesquisa(RenderTreeBuilder builder, string valor, string label, TipoPesquisa tipo, Action limpar)
     {
@@ -159,8 +160,14 @@ public class RelatorioExtratoAdiantamentoCliente : ComponentBase
         builder.AddComponentParameter(3, "Variant", Variant.Outlined);
         builder.AddComponentParameter(4, "ReadOnly", true);
         builder.AddComponentParameter(5, "Adornment", Adornment.End);
-        builder.AddComponentParameter(6, "AdornmentIcon", Icons.Material.Filled.Search);
-        builder.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AbrirPesquisa(tipo)));
+        builder.AddComponentParameter(6, "AdornmentIcon", string.IsNullOrEmpty(valor) ? Icons.Material.Filled.Search : Icons.Material.Filled.Clear);
+        builder.AddComponentParameter(7, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+        {
+            if (string.IsNullOrEmpty(valor))
+                AbrirPesquisa(tipo);
+            else
+                limpar();
+        }));
         builder.AddComponentParameter(8, "Clearable", true);
         builder.AddComponentParameter(9, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, limpar));
         builder.CloseComponent();
