@@ -160,6 +160,13 @@ public class CartoesCreditoTests : TelaTestes
         await servico.SalvarAsync(Comando(cartao, "TV", 50m, vencimento, Plano("Combustivel"), primeira.Id));
         Assert.Equal(116.66m, Saldo(cartao));
 
+        // Moved to another card and back, the charge leaves one balance and joins the other.
+        var outro = NovoCartao("Reserva", "2222");
+        await servico.SalvarAsync(Comando(outro, "TV", 50m, vencimento, Plano("Combustivel"), primeira.Id));
+        Assert.Equal((66.66m, 50m), (Saldo(cartao), Saldo(outro)));
+        await servico.SalvarAsync(Comando(cartao, "TV", 50m, vencimento, Plano("Combustivel"), primeira.Id));
+        Assert.Equal((116.66m, 0m), (Saldo(cartao), Saldo(outro)));
+
         // A second plan: closing all four in 3 instalments splits the total by plan, last instalment takes the rest.
         await servico.SalvarAsync(Comando(cartao, "Aluguel", 83.34m, vencimento, Plano("Aluguel")));
         var ids = Ler(db => db.LancamentosCartaoCredito.Select(l => l.Id).ToList());

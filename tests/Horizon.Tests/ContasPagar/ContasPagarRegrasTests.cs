@@ -38,6 +38,11 @@ public class ContasPagarRegrasTests : ContasPagarCenario
             Baixas.EfetuarBaixaAsync(new EfetuarBaixaPagarCommand([parcelas[1]], TipoBaixaPagar.Cancelamento, Dia, null, null, "")));
         Assert.Contains("'CNC-'", semConta.Message);
         Assert.Equal(2, (await Abertas()).Count);
+        // A title with a paid parcel keeps its net amount: a new discount is refused.
+        var titulo = Assert.Single(await Servico<ContasPagarService>().ObterAsync(numeroDocumento: "NF-300"));
+        titulo.ValorDescontos = 30m;
+        var desconto = await Assert.ThrowsAsync<InvalidOperationException>(() => Servico<ContasPagarService>().SalvarComParcelasAsync(titulo));
+        Assert.Contains("Retenções e Descontos", desconto.Message);
 
         await Baixas.EfetuarBaixaAsync(new EfetuarBaixaPagarCommand([parcelas[1], parcelas[2]], TipoBaixaPagar.Pagamento, Dia, caixa, null, ""));
         Assert.Empty(await Abertas());

@@ -2,6 +2,7 @@ using System.Text;
 using Bunit;
 using Horizon.Application.DTOs.ContasPagar;
 using Horizon.Application.Services.ContasPagar;
+using Horizon.Application.Services.ContasPagar.Relatorios;
 using Horizon.Blazor.Components.Horizon_Blazor.Components.Pages.ContasPagar.Relatorios;
 using Horizon.Blazor.Components.Pages.ContasPagar.Relatorios;
 using Horizon.Domain.Enuns;
@@ -124,6 +125,10 @@ public class ContasPagarRelatoriosTests : ContasPagarCenario
         // The advance is credit (+ 300), the consumption debit (- 120), and the balance left is 180.
         Assert.Matches(@"NF-A\s*Adiantamento\s*\+[^-]*300[.,]00.*AB-A\s*Abatimento\s*-[^+]*120[.,]00\s*\+[^0-9]*180[.,]00", pdf);
         Assert.DoesNotContain("NF-B", pdf);
+
+        // Started on the consumption's day, the statement carries the earlier advance in.
+        var desdeOConsumo = await Servico<ExtratoAdiantamentoCredorRelatorioQueryService>().ObterExtratoAsync(null, null, [credorPadrao], Dia.AddDays(1), null);
+        Assert.Equal(180m, Assert.Single(desdeOConsumo).SaldoAcumulado);
     }
 
     /// <summary>NF-A (300.00) of the seeded supplier and NF-B (700.00) of the other, paid on <see cref="ContasPagarCenario.Dia"/> when asked.</summary>

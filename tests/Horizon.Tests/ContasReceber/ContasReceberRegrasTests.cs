@@ -41,6 +41,10 @@ public class ContasReceberRegrasTests
         var dupla = await Assert.ThrowsAsync<InvalidOperationException>(() =>
             baixas.EfetuarBaixaAsync(new([parcelas[0].Id], TipoBaixaReceber.Recebimento, Emissao, dados.Caixa, null, "")));
         Assert.Contains("já foram baixadas", dupla.Message);
+        // A title with a paid installment keeps its net value: a changed discount is refused.
+        titulo.ValorDescontos = 80m;
+        var desconto = await Assert.ThrowsAsync<InvalidOperationException>(() => services.GetRequiredService<ContasReceberService>().SalvarComParcelasAsync(titulo));
+        Assert.Contains("Retenções e Descontos", desconto.Message);
 
         await baixas.EfetuarBaixaAsync(new([parcelas[1].Id], TipoBaixaReceber.Adiantamento, Emissao, dados.Caixa, null, ""));
         Assert.Empty(await baixas.BuscarParcelasAbertasAsync(dados.Cliente, null, null, null, null, null));

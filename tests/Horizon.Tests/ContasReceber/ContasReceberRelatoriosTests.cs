@@ -2,6 +2,7 @@ using System.Text;
 using Bunit;
 using Horizon.Application.DTOs.ContasReceber;
 using Horizon.Application.Services.ContasReceber;
+using Horizon.Application.Services.ContasReceber.Relatorios;
 using Horizon.Blazor.Components.Pages.ContasReceber.Relatorios;
 using Horizon.Domain.Entities.ContasReceber;
 using Horizon.Domain.Enuns;
@@ -150,5 +151,10 @@ public class ContasReceberRelatoriosTests : ReceberPaginaTeste
         // The advance is a credit, the abatement a debit, and the balance runs on.
         Assert.Contains($"NF-BETAAdiantamento+ {280m:C2}+ {280m:C2}", pdf);
         Assert.Contains($"NF-ABTAbatimento- {100m:C2}+ {180m:C2}", pdf);
+
+        // Started on the abatement's day, the statement carries the earlier advance in.
+        var desdeOAbatimento = await ctx.Services.GetRequiredService<ExtratoAdiantamentoClienteRelatorioQueryService>()
+            .ObterExtratoAsync(null, null, [beta], ReceberCenario.Emissao.AddDays(1), null);
+        Assert.Equal(180m, Assert.Single(desdeOAbatimento).SaldoAcumulado);
     }
 }

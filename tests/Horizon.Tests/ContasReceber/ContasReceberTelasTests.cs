@@ -112,6 +112,10 @@ public class ContasReceberTelasTests : ReceberPaginaTeste
         Assert.Equal(0m, ReceberCenario.Saldo(ctx.Services, dados.Caixa));
         using var db = fabrica.CreateDbContext();
         Assert.Empty(db.BaixasTitulosReceber);
+
+        // The chosen client is cleared through the field's adornment.
+        tela.Agir(() => Campo(tela, "Cliente").QuerySelector(".mud-input-adornment button")!.Click());
+        tela.WaitForAssertion(() => Assert.Equal("", Campo(tela, "Cliente").QuerySelector("input")!.GetAttribute("value") ?? ""));
     }
 
     [Fact]
