@@ -13,7 +13,7 @@ using MudBlazor;
 namespace Horizon.Tests;
 
 /// <summary>
-/// Issue #10: the /movimentacoes and /transferencias screens, used as a user would, and the balance
+/// The /movimentacoes and /transferencias screens, used as a user would, and the balance
 /// rules their services rest on. Each test starts from a seeded database with one bank account
 /// (1,000.00) of the seeded holder beside the seeded cash accounts.
 /// </summary>

@@ -17,7 +17,7 @@ using UglyToad.PdfPig;
 namespace Horizon.Tests.CaixasBanco;
 
 /// <summary>
-/// Issue #8: /conciliacao, /consultasaldos and the /relatorioextratoconta and /relatoriolivrocaixa
+/// The screens /conciliacao, /consultasaldos and the /relatorioextratoconta and /relatoriolivrocaixa
 /// reports, used as a user would, and the balance rule they rest on. Each test has, on the bank
 /// account 55501 (opening 1,000.00): +50 on 20/02/2026, +300 on 05/03, -100 on 10/03 and +1,000 on
 /// 10/04/2026; on the cash account 0001: -40 on 06/03/2026.
@@ -182,7 +182,7 @@ public class CaixasBancoTests : TelaTestes
 }
 
 /// <summary>
-/// Shared setup of the caixas/cartões/fluxo screen tests (issue #8): the seeded services, one bank
+/// Shared setup of the caixas/cartões/fluxo screen tests: the seeded services, one bank
 /// account of the seeded holder (opening balance 1,000.00) and MudBlazor's providers, with the
 /// gestures a user makes on those screens.
 /// </summary>

@@ -12,7 +12,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace Horizon.Tests.CartoesCredito;
 
 /// <summary>
-/// Issue #8: the card screens (/cartaocredito, /lancamentoscartao, /fechamentocartao) and reports
+/// The card screens (/cartaocredito, /lancamentoscartao, /fechamentocartao) and reports
 /// (/relatoriocartoescredito, /relatoriolancamentoscartao), used as a user would, and the rules of
 /// instalments, card balance and invoice closing.
 /// </summary>

@@ -7,7 +7,7 @@ using Microsoft.EntityFrameworkCore;
 namespace Horizon.Tests.ContasPagar;
 
 /// <summary>
-/// Issue #7: the rules the contas a pagar screens rest on, through the services the program
+/// The rules the contas a pagar screens rest on, through the services the program
 /// registers: baixas settle parcels and move the cash balance, an advance becomes the supplier's
 /// credit that abatements consume, acréscimos and descontos change the net value, and removing a
 /// baixa puts everything back.

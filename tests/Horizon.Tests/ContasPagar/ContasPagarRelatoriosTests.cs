@@ -12,7 +12,7 @@ using UglyToad.PdfPig;
 namespace Horizon.Tests.ContasPagar;
 
 /// <summary>
-/// Issue #7: the contas a pagar reports. Each test asks first with nothing to report (the page's
+/// The contas a pagar reports. Each test asks first with nothing to report (the page's
 /// warning), then writes a title of each supplier, filters by the seeded one and reads the file
 /// handed to downloadFile(fileName, mimeType, base64): the seeded supplier's title ("NF-A") is in
 /// it, the other's ("NF-B") is not.

@@ -15,7 +15,7 @@ using MudBlazor;
 namespace Horizon.Tests.ContasPagar;
 
 /// <summary>
-/// Issue #7: the contas a pagar screens, used as a user would. Each test starts from a seeded
+/// The contas a pagar screens, used as a user would. Each test starts from a seeded
 /// database with a second supplier and the holder's "ABT-" cash account beside the seeded ones.
 /// </summary>
 public class ContasPagarTelasTests : ContasPagarCenario

@@ -12,7 +12,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace Horizon.Tests.ContasReceber;
 
 /// <summary>
-/// Issue #7, contas a receber: the rules the screens rest on, through the services the pages call.
+/// Contas a receber: the rules the screens rest on, through the services the pages call.
 /// </summary>
 public class ContasReceberRegrasTests
 {

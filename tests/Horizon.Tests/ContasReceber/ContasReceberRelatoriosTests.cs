@@ -13,7 +13,7 @@ using UglyToad.PdfPig;
 namespace Horizon.Tests.ContasReceber;
 
 /// <summary>
-/// Issue #7, contas a receber: each report filtered on one of two clients, as CSV and PDF. Each
+/// Contas a receber: each report filtered on one of two clients, as CSV and PDF. Each
 /// test first asks before the filtered client has any row, for the page's warning.
 /// </summary>
 public class ContasReceberRelatoriosTests : ReceberPaginaTeste

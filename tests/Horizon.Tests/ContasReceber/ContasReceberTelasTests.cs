@@ -12,7 +12,7 @@ using MudBlazor;
 namespace Horizon.Tests.ContasReceber;
 
 /// <summary>
-/// Issue #7, contas a receber: each screen used as a user would.
+/// Contas a receber: each screen used as a user would.
 /// </summary>
 public class ContasReceberTelasTests : ReceberPaginaTeste
 {

@@ -9,7 +9,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace Horizon.Tests.Essenciais;
 
 /// <summary>
-/// Issue #6: the rules the Essenciais screens rest on, through the services the program registers,
+/// The rules the Essenciais screens rest on, through the services the program registers,
 /// on a seeded database: the code a register proposes for a new record, and which records count
 /// as in use, so that their screens refuse to remove them.
 /// </summary>

@@ -9,7 +9,7 @@ using UglyToad.PdfPig;
 namespace Horizon.Tests.Essenciais;
 
 /// <summary>
-/// Issue #6: the eight Essenciais reports. Each test types a filter that matches nothing (the page
+/// The eight Essenciais reports. Each test types a filter that matches nothing (the page
 /// warns and hands no file over), then the filter for one record, clicks Gerar CSV and Gerar PDF
 /// and reads the files handed to downloadFile: the rows filtered for are there, the others not.
 /// Beside the seeded records the database holds a second holder, client and supplier, and two bank

@@ -9,7 +9,7 @@ using MudBlazor;
 namespace Horizon.Tests.Essenciais;
 
 /// <summary>
-/// Issue #6: the nine Essenciais registers used as a user would. Each test opens the screen, first
+/// The nine Essenciais registers used as a user would. Each test opens the screen, first
 /// saves the form as it opens (a required field left empty: the page says so and saves nothing),
 /// then fills it in, saves, changes the record from its row and removes it, checking the table,
 /// the message and the database at each step.

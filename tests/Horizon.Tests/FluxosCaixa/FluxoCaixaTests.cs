@@ -11,7 +11,7 @@ using MudBlazor;
 namespace Horizon.Tests.FluxosCaixa;
 
 /// <summary>
-/// Issue #8: /fluxocaixadashboard and /relatoriofluxocaixamatriz, used as a user would, and the
+/// The screens /fluxocaixadashboard and /relatoriofluxocaixamatriz, used as a user would, and the
 /// totals of the matrix. Each test has an open payable to Credor Padrão of 300 due 10/01/2027 and
 /// 300 due 10/02/2027 (plan Aluguel), an open receivable from Cliente Padrão of 500 due 10/01/2027
 /// (plan Receita de Aplicação) and a settled payable parcel of 999 due 10/01/2027.

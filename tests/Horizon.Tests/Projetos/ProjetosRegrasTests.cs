@@ -5,7 +5,7 @@ using Microsoft.EntityFrameworkCore;
 namespace Horizon.Tests.Projetos;
 
 /// <summary>
-/// Issue #9: the rules the Projetos screens rest on, through the program's services.
+/// The rules the Projetos screens rest on, through the program's services.
 /// </summary>
 public class ProjetosRegrasTests : IAsyncLifetime
 {

@@ -8,7 +8,7 @@ using UglyToad.PdfPig;
 namespace Horizon.Tests.Projetos;
 
 /// <summary>
-/// Issue #9: the Projetos reports. Each test sets the filter, clicks CSV and PDF and reads the files
+/// The Projetos reports. Each test sets the filter, clicks CSV and PDF and reads the files
 /// handed to downloadFile; a filter that matches nothing gives the page's warning and no file.
 /// </summary>
 public class ProjetosRelatoriosTests : IAsyncLifetime

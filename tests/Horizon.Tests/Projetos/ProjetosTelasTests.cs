@@ -15,7 +15,7 @@ using MudBlazor;
 namespace Horizon.Tests.Projetos;
 
 /// <summary>
-/// Issue #9: the Projetos screens used as a user would, each with one harmless mistake it checks for.
+/// The Projetos screens used as a user would, each with one harmless mistake it checks for.
 /// </summary>
 public class ProjetosTelasTests : IAsyncLifetime
 {
