@@ -43,9 +43,9 @@ public class UnidadeMedidaRepository : IUnidadeMedidaRepository
         await context.SaveChangesAsync();
     }
 
-    public async Task PossuiRelacionamentosAsync(int unidadeId)
+    public async Task<bool> PossuiRelacionamentosAsync(int unidadeId)
     {
         await using var context = await _dbContextFactory.CreateDbContextAsync();
-        await context.TarefasProjeto.AnyAsync(t => t.UnidadeMedidaId == unidadeId);
+        return await context.TarefasProjeto.AnyAsync(t => t.UnidadeMedidaId == unidadeId);
     }
 }

@@ -1,6 +1,7 @@
 using AngleSharp.Dom;
 using Bunit;
 using Horizon.Application.DTOs.Projetos;
+using Horizon.Application.Interfaces.Repositories.Projetos;
 using Horizon.Application.Services.Projetos;
 using Horizon.Blazor.Components.Pages.Projetos;
 using Horizon.Domain.Entities.ContasPagar;
@@ -197,7 +198,7 @@ public class ProjetosTelasTests : IAsyncLifetime
     }
 
     [Fact]
-    public void Unidade_e_cadastrada_e_a_que_esta_em_uso_nao_se_exclui()
+    public async Task Unidade_e_cadastrada_e_a_que_esta_em_uso_nao_se_exclui()
     {
         c.Projeto();
         var tela = c.Ctx.Render<UnidadeMedidaPage>();
@@ -215,6 +216,9 @@ public class ProjetosTelasTests : IAsyncLifetime
         using var db = c.Fabrica.CreateDbContext();
         Assert.True(db.UnidadesMedida.Any(u => u.Codigo == "m2"));
         Assert.True(db.UnidadesMedida.Any(u => u.Codigo == "cx" && u.Descricao == "Caixa" && u.Ativo));
+        var unidades = c.Servico<IUnidadeMedidaRepository>();
+        Assert.True(await unidades.PossuiRelacionamentosAsync(c.Unidade("m2")));
+        Assert.False(await unidades.PossuiRelacionamentosAsync(c.Unidade("cx")));
     }
 }
 

@@ -11,5 +11,5 @@ public interface IUnidadeMedidaRepository
     Task<List<UnidadeMedida>> ObterTodosAsync();
     Task SalvarAsync(UnidadeMedida unidade);
     Task RemoverAsync(UnidadeMedida unidade);
-    Task PossuiRelacionamentosAsync(int unidadeId);
+    Task<bool> PossuiRelacionamentosAsync(int unidadeId);
 }
