@@ -30,7 +30,7 @@ public class CaixasBancoTests : TelaTestes
     public CaixasBancoTests()
     {
         Movimento("BCO-ANT", new(2026, 2, 20), "Entrada", 50m, banco: true);
-        Movimento("BCO-300", new(2026, 3, 5), "Entrada", 300m, banco: true);
+        Movimento("BCO-300", new(2026, 3, 5), "Entrada", 300m, banco: true, "Aporte; sócio\nmarço");
         Movimento("BCO-100", new(2026, 3, 10), "Saída", 100m, banco: true);
         Movimento("BCO-ABR", new(2026, 4, 10), "Entrada", 1000m, banco: true);
         Movimento("CX-40", new(2026, 3, 6), "Saída", 40m, banco: false);
@@ -97,7 +97,8 @@ public class CaixasBancoTests : TelaTestes
         Data(tela, "Data Inicial", Marco);
         Data(tela, "Data Final", Abril);
         var (csv, pdf) = GerarCsvEPdf(tela);
-        Assert.Contains(csv, l => l.Contains("BCO-300"));
+        // The observation's semicolon and line break stay inside its own field.
+        Assert.Equal(9, csv.Single(l => l.Contains("BCO-300")).Split(';').Length);
         Assert.Contains(csv, l => l.Contains("BCO-100"));
         Assert.Contains("BCO-100", pdf);
         foreach (var numero in new[] { "BCO-ANT", "BCO-ABR", "CX-40" })
@@ -156,14 +157,14 @@ public class CaixasBancoTests : TelaTestes
         Assert.Equal((900m, 150m), (conciliado.SaldoConciliado, conciliado.Desvio));
     }
 
-    private void Movimento(string numero, DateTime data, string tipo, decimal valor, bool banco)
+    private void Movimento(string numero, DateTime data, string tipo, decimal valor, bool banco, string? observacao = null)
     {
         int titular = Ler(db => db.Titularidades.First(t => t.Nome == Titular).Id);
         int plano = Ler(db => db.PlanosFinanceiros.First(p => p.Descricao == (tipo == "Entrada" ? "Receita de Aplicação" : "Taxas Federais")).Id);
         int centro = Ler(db => db.CentroCustos.First().Id);
         ctx.Services.GetRequiredService<MovimentacaoFinanceiraService>().SalvarAsync(new(
             0, 0, titular, Ler(db => db.Documentos.First(d => d.Nome == "Recibo").Id), numero, data, tipo, valor,
-            banco ? 0 : Caixa(), banco ? Ler(db => db.ContasBanco.Single().Id) : 0, null,
+            banco ? 0 : Caixa(), banco ? Ler(db => db.ContasBanco.Single().Id) : 0, observacao,
             [new(0, 0, centro, 100m, valor)], [new(0, 0, plano, 100m, valor)])).GetAwaiter().GetResult();
     }
 

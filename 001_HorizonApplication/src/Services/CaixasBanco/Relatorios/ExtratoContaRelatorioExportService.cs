@@ -47,8 +47,11 @@ public class ExtratoContaRelatorioExportService
                 string valorStrRaw = d.Valor >= 0 ? $"+ {d.Valor:F2}" : $"- {Math.Abs(d.Valor):F2}";
                 string saldoStrRaw = d.Saldo >= 0 ? $"+ {d.Saldo:F2}" : $"- {Math.Abs(d.Saldo):F2}";
 
-                // Text fields are written as they are, without quoting or escaping.
-                sb.AppendLine($"{dataStr};{dataCons};{d.CentroCusto};{d.CredorCliente};{d.Documento};{d.NumeroDocumento};{d.Observacao};{valorStrRaw};{saldoStrRaw}");
+                // Semicolons and line breaks in the free-text fields would split the record, so they
+                // become commas and spaces.
+                string credor = d.CredorCliente.Replace("\r", " ").Replace("\n", " ").Replace(";", ",");
+                string obs = d.Observacao.Replace("\r", " ").Replace("\n", " ").Replace(";", ",");
+                sb.AppendLine($"{dataStr};{dataCons};{d.CentroCusto};{credor};{d.Documento};{d.NumeroDocumento};{obs};{valorStrRaw};{saldoStrRaw}");
             }
         }
 
