@@ -77,9 +77,10 @@ public partial class UnidadeMedidaPage : BasePage
         {
             this.ChangeLoading();
 
-            // On first load CurrentUnidadeMedida is a new instance, so its Id is the default
-            // value.
-            CurrentUnidadeMedida = await UnidadeMedidaService.UnidadeMedidaGetByIdAsync(pId:CurrentUnidadeMedida.Id);
+            // In edit mode the unit is the row chosen in the list (CurrentRow). Otherwise
+            // CurrentUnidadeMedida is a new instance, so its Id is the default value.
+            var id = PageStateModel.ModeloEdicao == EnumState.Edit && PageStateModel.CurrentRow is UnidadeMedida selecionada ? selecionada.Id : CurrentUnidadeMedida.Id;
+            CurrentUnidadeMedida = await UnidadeMedidaService.UnidadeMedidaGetByIdAsync(pId:id);
             // A missing record becomes an empty entity, so the form never binds to null.
             CurrentUnidadeMedida ??= new UnidadeMedida();
 
